@@ -1,0 +1,18 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using HRISv2.Models.Common;
+
+namespace HRISv2.Components.Pages.Maintenance.Deduction
+{
+    public partial class Deduction
+    {
+        [Inject] private GlobalVariable globalVariable { get; set; }
+        [Inject] private IJSRuntime JS { get; set; }
+        [Inject] private NavigationManager navigationManager { get; set; }
+
+        protected override void OnInitialized()
+        {
+            globalVariable.pageTitle = "Deduction";
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace HRISv2.Models.Common
+{
+    /// <summary>
+    /// The page fields that the list endpoints put on the first element of their answer.
+    /// </summary>
+    public class PaginationModel
+    {
+        public int CurrentPage { get; set; }
+        public int TotalPage { get; set; }
+        public int TotalRecord { get; set; }
+    }
+
+    /// <summary>
+    /// Wraps one value as a JSON body: {"value": ...}.
+    /// </summary>
+    public class y<T>
+    {
+        public T value { get; set; }
+
+        public y(T value)
+        {
+            this.value = value;
+        }
+    }
+}
