@@ -161,8 +161,8 @@ public partial class Timesheet : ComponentBase
                     _items = resultList != null && resultList.Count > 0 ? resultList[0] : new PagedItems();
                     TotalHours = _items.TotalRenderedHours;
 
-                    ToPage = pageSize * _items.CurrentPage;
-                    FromPage = ToPage - (pageSize - 1);
+                    ToPage = Math.Min(pageSize * _items.CurrentPage, _items.TotalRecord);
+                    FromPage = pageSize * (_items.CurrentPage - 1) + 1;
                     TotalPages = int.Parse(_items.TotalPage.ToString() ?? "0");
                     SelectedItems = _items.data?.Where(p => p.Selected) ?? Enumerable.Empty<TblTimelogs>();
                 }
@@ -333,6 +333,7 @@ public partial class Timesheet : ComponentBase
         var empid = employeeid;
 
         globalVariable.forTimelogsId = empid;
+        globalVariable.TimelogsModalType = 2;
         globalVariable.isManualModalShow = true;
         await HandleOnlickHideButton();
 
@@ -581,6 +582,8 @@ public partial class Timesheet : ComponentBase
 
     public async Task ManualEntry()
     {
+        globalVariable.forTimelogsId = 0;
+        globalVariable.TimelogsModalType = 1;
         globalVariable.isManualModalShow = true;
         StateHasChanged();
     }
