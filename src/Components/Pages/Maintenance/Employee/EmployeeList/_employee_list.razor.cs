@@ -286,6 +286,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             globalVariable.isConfirmationLoadingShow = true;
             await Task.Delay(3000);
+            globalVariable.isConfirmationLoadingShow = false;
 
             if (selectedImportFile == null || !selectedImportFile.Name.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
             {
