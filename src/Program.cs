@@ -30,6 +30,7 @@ app.UseAuthentication();
 app.UseAuthorization();
 app.UseAntiforgery();
 
+app.UseStaticFiles();
 app.MapStaticAssets();
 app.MapGet("/logout", async (HttpContext context) =>
 {

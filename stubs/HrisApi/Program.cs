@@ -270,7 +270,7 @@ app.MapPost("/Employee/EmployeeFilteredById", async (HttpRequest r) =>
 {
     var id = Int((await Body(r))["Id"]);
     var e = db.Employees.FirstOrDefault(x => x.Id == id);
-    if (e == null) return Results.Json(Array.Empty<object>());
+    if (e == null) return Text("Employee not found.", 404);
     return Results.Json(new[] { new
     {
         e.Id, e.EmployeeId, e.QrEmployeeId, e.FilePath, e.Fname, e.Mname, e.Lname, e.Suffix, e.Fullname, e.Gender, e.Email, e.Cno,

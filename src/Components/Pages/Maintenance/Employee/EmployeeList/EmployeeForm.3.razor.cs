@@ -294,10 +294,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
 
                     //Other Documents
-                    if (_formData2.otherDocument == null)
-                    {
-                        _formData2.otherDocument = new List<OtherDocument>();
-                    }
+                    _formData2.otherDocument = new List<OtherDocument>();
 
                     foreach (Tbl_UsersRequiredDocuments _req in _item.documents)
                     {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 
 namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 {
-    [Route("/employee-form/{id:int}")]
     public partial class EmployeeForm : ComponentBase
     {
         public partial class RegionModel

@@ -8,7 +8,6 @@ using static HRISv2.Components.Pages.Maintenance.Employee.EmployeeList.EmployeeF
 
 namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 {
-    [Route("/employee-form/{id:int}")]
     public partial class EmployeeForm : ComponentBase
     {   
         private WizardStepSequence StepSequence;

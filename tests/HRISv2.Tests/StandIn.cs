@@ -1,0 +1,112 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Bunit;
+using HRISv2.Manager;
+using HRISv2.Models.Common;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.FluentUI.AspNetCore.Components;
+using Xunit;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace HRISv2.Tests;
+
+/// <summary>
+/// Starts the HRIS API stand-in (stubs/HrisApi) on a free loopback port, freshly seeded, and
+/// points DBConn at it: the components call it with their own HttpClient.
+/// </summary>
+public sealed class StandIn : IDisposable
+{
+    private readonly Process process;
+
+    public StandIn()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+
+        var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
+        var root = output;
+        while (!Directory.Exists(Path.Combine(root.FullName, "stubs"))) root = root.Parent!;
+        var dll = Path.Combine(root.FullName, "stubs", "HrisApi", "bin", output.Parent!.Name, output.Name, "HrisApi.dll");
+
+        Url = $"http://127.0.0.1:{port}";
+        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {Url} --ApiKey {Key}")
+        {
+            WorkingDirectory = Path.GetDirectoryName(dll)!,
+            RedirectStandardOutput = true,
+        })!;
+        process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (Mail) Mail.Add(e.Data); };
+        process.BeginOutputReadLine();
+
+        using var client = new HttpClient();
+        for (var i = 0; ; i++)
+        {
+            try { client.GetAsync(Url).Result.Dispose(); break; }
+            catch when (i < 100) { Thread.Sleep(100); }
+        }
+        DBConn.HttpString = Url;
+        DBConn.ApiKeyString = Key;
+    }
+
+    public const string Key = "test-key";
+    public string Url { get; }
+
+    /// <summary>What the stand-in wrote to its console: the mail it would have sent.</summary>
+    public List<string> Mail { get; } = new();
+
+    public void Dispose()
+    {
+        process.Kill(true);
+        process.Dispose();
+    }
+}
+
+/// <summary>
+/// A bUnit context with the services that Program registers, and a signed-in user's session
+/// where the components read it (IHttpContextAccessor).
+/// </summary>
+public abstract class PageTest : BunitContext, IClassFixture<StandIn>
+{
+    protected readonly StandIn api;
+    protected readonly GlobalVariable globalVariable = new();
+    protected readonly DefaultHttpContext http = new();
+
+    protected PageTest(StandIn api)
+    {
+        this.api = api;
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddFluentUIComponents();
+        Services.AddSingleton(globalVariable);
+        Services.AddSingleton<IHttpContextAccessor>(new HttpContextAccessor { HttpContext = http });
+        Services.AddSingleton(new HttpClient());
+        http.Session = new TestSession();
+    }
+
+    protected void SignedInAs(int id, int employeeType, string password = "", string accountStatus = "6")
+    {
+        http.Session.SetString("Id", id.ToString());
+        http.Session.SetString("EmployeeType", employeeType.ToString());
+        http.Session.SetString("AccountStatus", accountStatus);
+        http.Session.SetString("CurrentPassword", password);
+    }
+
+    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private sealed class TestSession : ISession
+    {
+        private readonly Dictionary<string, byte[]> values = new();
+        public bool IsAvailable => true;
+        public string Id => "test";
+        public IEnumerable<string> Keys => values.Keys;
+        public void Clear() => values.Clear();
+        public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+        public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+        public void Remove(string key) => values.Remove(key);
+        public void Set(string key, byte[] value) => values[key] = value;
+        public bool TryGetValue(string key, out byte[] value) => values.TryGetValue(key, out value);
+    }
+}
