@@ -246,6 +246,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                 builder.OpenComponent<_employee_type_modal>(98);
                 builder.AddComponentParameter(99, "OnCancel", EventCallback.Factory.Create(this, Close));
                 builder.AddComponentParameter(100, "OnConfirm", EventCallback.Factory.Create(this, Confirm));
+                builder.AddComponentParameter(101, "EmployeeType", editEmployeeType);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -350,6 +351,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
         PaginationState pagination = new PaginationState { ItemsPerPage = 10 };
 
         private HashSet<int> openActionMenus = new();
+        private TblEmployeeTypeModel editEmployeeType;
 
         private void ToggleActionMenu(int id)
         {
@@ -364,10 +366,12 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
 
 
         /// <summary>
-        /// Only opens the modal; employeeid is not passed to it here.
+        /// Opens the modal with the row's id, title and description, so Continue saves that type.
         /// </summary>
         public async Task EditEmployeeType(int employeeid)
         {
+            editEmployeeType = _items.items.FirstOrDefault(x => x.Id == employeeid);
+            globalVariable.modalTitle = "Edit Employee Type";
             globalVariable.isModalShow = true;
             StateHasChanged();
         }
@@ -409,6 +413,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
         public async Task AddEmployeeTypeModal()
         {
             globalVariable.modalTitle = "Add new Employee Type";
+            editEmployeeType = null;
             // This runs before the modal opens, so the action panel is already collapsed when the
             // dialog appears.
             await HandleOnlickHideButton(); // Hides the action button again

@@ -43,6 +43,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
 
         [Parameter] public EventCallback OnCancel { get; set; }
         [Parameter] public EventCallback OnConfirm { get; set; }
+        [Parameter] public HRISv2.Models.TblEmployeeTypeModel EmployeeType { get; set; }
 
         /// <summary>
         /// Shape of one entry from the schedule list response; both members are nullable because
@@ -245,6 +246,12 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             // The title is copied once at initialization; later changes to
             // globalVariable.modalTitle are not reflected while the dialog is open.
             ModalTitle = globalVariable.modalTitle;
+            if (EmployeeType != null)
+            {
+                EmployeeTypeId = EmployeeType.Id ?? 0;
+                EmployeeTypeTitle = EmployeeType.Title;
+                EmployeeTypeDescription = EmployeeType.Description;
+            }
 
             // The schedule list is loaded before the first render completes its async pass; Blazor
             // renders once before this await finishes and again after, so options appear on the
