@@ -4,6 +4,8 @@ using System.Net.Sockets;
 using Bunit;
 using HRISv2.Manager;
 using HRISv2.Models.Common;
+using System.Security.Claims;
+using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.FluentUI.AspNetCore.Components;
@@ -83,7 +85,23 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
         Services.AddSingleton(globalVariable);
         Services.AddSingleton<IHttpContextAccessor>(new HttpContextAccessor { HttpContext = http });
         Services.AddSingleton(new HttpClient());
+        Services.AddSingleton<IAuthenticationService>(auth);
         http.Session = new TestSession();
+        http.RequestServices = Services;
+    }
+
+    /// <summary>What the components signed in (the cookie's principal) and whether they signed out.</summary>
+    protected readonly RecordingAuthentication auth = new();
+
+    protected sealed class RecordingAuthentication : IAuthenticationService
+    {
+        public ClaimsPrincipal SignedIn;
+        public bool SignedOut;
+        public Task<AuthenticateResult> AuthenticateAsync(HttpContext context, string scheme) => Task.FromResult(AuthenticateResult.NoResult());
+        public Task ChallengeAsync(HttpContext context, string scheme, AuthenticationProperties properties) => Task.CompletedTask;
+        public Task ForbidAsync(HttpContext context, string scheme, AuthenticationProperties properties) => Task.CompletedTask;
+        public Task SignInAsync(HttpContext context, string scheme, ClaimsPrincipal principal, AuthenticationProperties properties) { SignedIn = principal; return Task.CompletedTask; }
+        public Task SignOutAsync(HttpContext context, string scheme, AuthenticationProperties properties) { SignedOut = true; return Task.CompletedTask; }
     }
 
     protected void SignedInAs(int id, int employeeType, string password = "", string accountStatus = "6")
@@ -95,6 +113,9 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
     }
 
     protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    /// <summary>Waits for what a handler does after its awaits, where no render tells of it.</summary>
+    protected static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, Wait));
 
     private sealed class TestSession : ISession
     {
