@@ -6,6 +6,8 @@ using HRISv2.Manager;
 using HRISv2.Models.Common;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Components.Server.ProtectedBrowserStorage;
+using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.FluentUI.AspNetCore.Components;
@@ -85,6 +87,8 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
         Services.AddSingleton(globalVariable);
         Services.AddSingleton<IHttpContextAccessor>(new HttpContextAccessor { HttpContext = http });
         Services.AddSingleton(new HttpClient());
+        Services.AddDataProtection();
+        Services.AddScoped<ProtectedSessionStorage>();
         Services.AddSingleton<IAuthenticationService>(auth);
         http.Session = new TestSession();
         http.RequestServices = Services;
@@ -113,6 +117,13 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
     }
 
     protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    /// <summary>
+    /// Finds and fires on the renderer's own thread, so no render from an earlier handler that is
+    /// still running comes between the two.
+    /// </summary>
+    protected static void Do<T>(IRenderedComponent<T> cut, Action action) where T : Microsoft.AspNetCore.Components.IComponent =>
+        cut.InvokeAsync(action).GetAwaiter().GetResult();
 
     /// <summary>Waits for what a handler does after its awaits, where no render tells of it.</summary>
     protected static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, Wait));
