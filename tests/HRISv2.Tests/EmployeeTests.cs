@@ -105,10 +105,14 @@ public class EmployeeFormTests : PageTest
     private static void Set(IRenderedComponent<EmployeeForm> cut, string selector, string value) =>
         Do(cut, () => cut.Find(selector).Change(value));
 
+    /// <summary>Next, then waits until the wizard moves on or the step shows why it does not.</summary>
     private static void Next(IRenderedComponent<EmployeeForm> cut, string label = "Next")
     {
+        var wizard = cut.FindComponent<FluentWizard>();
+        var step = wizard.Instance.Value;
         Do(cut, () => cut.FindAll("fluent-button").Last(b => b.TextContent.Trim() == label).Click());
-        Thread.Sleep(2500);
+        if (label == "Next")
+            cut.WaitForAssertion(() => Assert.True(wizard.Instance.Value != step || Messages(cut).Length > 0), Wait);
     }
 
     private static string[] Messages(IRenderedComponent<EmployeeForm> cut) =>

@@ -176,7 +176,7 @@ public class SignInTests : PageTest
         globalVariable.isScannerModalShow = true;
         var cut = Render<Scan>();
         cut.WaitForAssertion(() => Assert.Contains("Front camera", cut.Markup));
-        Assert.Single(JSInterop.Invocations["qrScanner.start"]);
+        Eventually(() => JSInterop.Invocations["qrScanner.start"].Count == 1);
 
         cut.InvokeAsync(() => cut.Instance.OnQrScanned("QR-0003"));
 
