@@ -23,6 +23,9 @@ public class EmployeeListTests : PageTest
         return cut;
     }
 
+    private static string Items(IRenderedComponent<_employee_list> cut) =>
+        System.Text.RegularExpressions.Regex.Replace(cut.Find(".paginator").TextContent, @"\s+", " ");
+
     private void Confirm(IRenderedComponent<_employee_list> cut)
     {
         Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
@@ -31,18 +34,25 @@ public class EmployeeListTests : PageTest
     }
 
     [Fact]
-    public void Searches_and_deletes_one_employee_or_the_selected_ones()
+    public void Pages_searches_and_deletes_one_employee_or_the_selected_ones()
     {
         var cut = Open();
+        Assert.Equal(10, cut.FindAll("tbody tr").Count);
+        Assert.Contains("12 items", Items(cut));
+        Do(cut, () => cut.Find("fluent-button[aria-label='Go to next page']").Click());
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), Wait);
+        Do(cut, () => cut.Find("fluent-button[aria-label='Go to first page']").Click());
+
         Do(cut, () => cut.Find(".table-search-bar").Change("reyes"));
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")), Wait);
         Do(cut, () => cut.FindAll("button").Single(b => b.TextContent == "clear").Click());
-        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll("tbody tr").Count), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(10, cut.FindAll("tbody tr").Count), Wait);
 
         Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Pedro")).QuerySelector(".show-action").Click());
         Do(cut, () => cut.FindAll("fluent-button").Single(b => b.TextContent.Trim() == "Delete").Click());
         Confirm(cut);
-        cut.WaitForAssertion(() => Assert.DoesNotContain("Pedro", cut.Find("tbody").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("11 items", Items(cut)), Wait);
+        Assert.DoesNotContain("Pedro", cut.Markup);
 
         Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Ana")).QuerySelector("td").Click());
         Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Juan")).QuerySelector("td").Click());
@@ -50,7 +60,8 @@ public class EmployeeListTests : PageTest
         Do(cut, () => cut.FindAll("button").Single(b => b.InnerHtml.Contains("pencil.svg")).Click());
         Do(cut, () => cut.Find("button.delete").Click());
         Confirm(cut);
-        cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("9 items", Items(cut)), Wait);
+        Assert.DoesNotContain("Juan", cut.Find("tbody").TextContent);
         Assert.Contains("Maria Santos", cut.Find("tbody").TextContent);
     }
 
@@ -81,11 +92,11 @@ public class EmployeeListTests : PageTest
     public void Shows_an_employees_QR_code_for_download()
     {
         var cut = Open();
-        Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Juan")).QuerySelector("fluent-button").Click());
+        Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Maria")).QuerySelector("fluent-button").Click());
 
         cut.WaitForAssertion(() => Assert.StartsWith("data:image/png;base64,", cut.Find("img[alt='QR Code']").GetAttribute("src")), Wait);
-        Assert.Equal("Juan_Dela_Cruz_qr_code.png", cut.Find("a[download]").GetAttribute("download"));
-        Assert.Equal("QR-0002", globalVariable.QrId);
+        Assert.Equal("Maria_Santos_qr_code.png", cut.Find("a[download]").GetAttribute("download"));
+        Assert.Equal("QR-0001", globalVariable.QrId);
     }
 }
 
@@ -169,7 +180,7 @@ public class EmployeeFormTests : PageTest
 
         Eventually(() => nav.Uri == "http://localhost/employee");
         Assert.Contains(api.Mail, m => m.Contains("lea@company.example") && m.Contains("first password"));
-        var saved = Open(5);
+        var saved = Open(13); // twelve employees are seeded
         Assert.Equal("Lea", saved.Find("#fname").GetAttribute("value"));
         Assert.Equal("Philippines", saved.Find("#country").GetAttribute("value"));
         Assert.Equal(new[] { "Real" }, Options(saved, "#barangay"));
