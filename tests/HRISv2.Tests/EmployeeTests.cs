@@ -26,13 +26,6 @@ public class EmployeeListTests : PageTest
     private static string Items(IRenderedComponent<_employee_list> cut) =>
         System.Text.RegularExpressions.Regex.Replace(cut.Find(".paginator").TextContent, @"\s+", " ");
 
-    private void Confirm(IRenderedComponent<_employee_list> cut)
-    {
-        Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
-        cut.WaitForAssertion(() => Assert.Contains("Deletion Successful!", cut.Markup), Wait);
-        Eventually(() => globalVariable.successMessage == "");
-    }
-
     [Fact]
     public void Pages_searches_and_deletes_one_employee_or_the_selected_ones()
     {
@@ -50,7 +43,7 @@ public class EmployeeListTests : PageTest
 
         Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Pedro")).QuerySelector(".show-action").Click());
         Do(cut, () => cut.FindAll("fluent-button").Single(b => b.TextContent.Trim() == "Delete").Click());
-        Confirm(cut);
+        ConfirmDeletion(cut);
         cut.WaitForAssertion(() => Assert.Contains("11 items", Items(cut)), Wait);
         Assert.DoesNotContain("Pedro", cut.Markup);
 
@@ -59,7 +52,7 @@ public class EmployeeListTests : PageTest
         Assert.Contains("Ana, Juan", cut.Markup);
         Do(cut, () => cut.FindAll("button").Single(b => b.InnerHtml.Contains("pencil.svg")).Click());
         Do(cut, () => cut.Find("button.delete").Click());
-        Confirm(cut);
+        ConfirmDeletion(cut);
         cut.WaitForAssertion(() => Assert.Contains("9 items", Items(cut)), Wait);
         Assert.DoesNotContain("Juan", cut.Find("tbody").TextContent);
         Assert.Contains("Maria Santos", cut.Find("tbody").TextContent);
@@ -246,13 +239,6 @@ public class EmployeeTypeTests : PageTest
         Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains(row)).QuerySelectorAll("fluent-button").Single(b => b.TextContent.Trim() == action).Click());
     }
 
-    private void Confirm(IRenderedComponent<_employee_type> cut)
-    {
-        Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
-        cut.WaitForAssertion(() => Assert.Contains("Deletion Successful!", cut.Markup), Wait);
-        Eventually(() => globalVariable.successMessage == "");
-    }
-
     [Fact]
     public void Adds_with_a_schedule_edits_the_row_it_opened_and_deletes_one_or_the_selected()
     {
@@ -278,13 +264,13 @@ public class EmployeeTypeTests : PageTest
         Assert.Equal(3, cut.FindAll("tbody tr").Count);
 
         RowAction(cut, "Contractual", "Delete");
-        Confirm(cut);
+        ConfirmDeletion(cut);
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), Wait);
 
         Do(cut, () => cut.FindAll("tbody tr")[0].QuerySelector("td").Click());
         Do(cut, () => cut.FindAll("button").Single(b => b.InnerHtml.Contains("pencil.svg")).Click());
         Do(cut, () => cut.Find("button.delete").Click());
-        Confirm(cut);
+        ConfirmDeletion(cut);
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")), Wait);
     }
 }

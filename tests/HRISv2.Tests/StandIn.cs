@@ -125,6 +125,14 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
     protected static void Do<T>(IRenderedComponent<T> cut, Action action) where T : Microsoft.AspNetCore.Components.IComponent =>
         cut.InvokeAsync(action).GetAwaiter().GetResult();
 
+    /// <summary>Answers Ok in the confirmation dialog and waits for the deletion message to go.</summary>
+    protected void ConfirmDeletion<T>(IRenderedComponent<T> cut) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Deletion Successful!", cut.Markup), Wait);
+        Eventually(() => globalVariable.successMessage == "");
+    }
+
     /// <summary>Waits for what a handler does after its awaits, where no render tells of it.</summary>
     protected static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, Wait));
 

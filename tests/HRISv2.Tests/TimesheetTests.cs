@@ -174,15 +174,13 @@ public class TimesheetDeleteTests : TimesheetTest
 
         RowAction(cut, "Approved", "Delete");
         Assert.Contains("Delete Timelogs", cut.Find(".modal-pop-up").TextContent);
-        Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
-        Shows(cut, "Deletion Successful!");
+        ConfirmDeletion(cut);
         Assert.Equal(total - 1, Total());
 
         Do(cut, () => cut.FindAll("tbody tr")[0].QuerySelector("td").Click());
         Do(cut, () => cut.FindAll("tbody tr")[1].QuerySelector("td").Click());
         Do(cut, () => cut.FindAll("fluent-button").Single(b => b.TextContent.Trim() == "Delete").Click());
-        Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
-        Shows(cut, "Deletion Successful!");
+        ConfirmDeletion(cut);
         Assert.Equal(total - 3, Total());
     }
 }
