@@ -9,17 +9,4 @@ namespace HRISv2.Models.Common
         public int TotalPage { get; set; }
         public int TotalRecord { get; set; }
     }
-
-    /// <summary>
-    /// Wraps one value as a JSON body: {"value": ...}.
-    /// </summary>
-    public class y<T>
-    {
-        public T value { get; set; }
-
-        public y(T value)
-        {
-            this.value = value;
-        }
-    }
 }
