@@ -191,7 +191,7 @@ public class EmployeeFormTests : PageTest
 
     private static void Upload(IRenderedComponent<EmployeeForm> cut, string uploader, string name)
     {
-        var input = cut.FindComponents<FluentInputFile>().Single(c => c.Instance.Id == uploader);
+        var input = cut.FindComponents<FluentInputFile>().Single(c => c.Instance.Id == uploader || c.Instance.AnchorId == uploader);
         input.InvokeAsync(() => input.Instance.OnCompleted.InvokeAsync(new[] { Uploaded(name) })).GetAwaiter().GetResult();
     }
 
@@ -215,6 +215,14 @@ public class EmployeeFormTests : PageTest
         cut.WaitForAssertion(() => Assert.Contains("Other File Deleted Successful!", cut.Markup), Wait);
         Assert.Equal(2, cut.FindAll("a[target=_blank]").Count);
         Assert.Equal(2, Open(3).FindAll("a[target=_blank]").Count);
+
+        Upload(cut, "MyUploadLoadingButton", "ana.png");
+        var picture = cut.Find(".profile-image img").GetAttribute("src");
+        Assert.EndsWith("_ana.png", picture);
+        for (var step = 0; step < 4; step++) Next(cut);
+        Next(cut, "Done");
+        Eventually(() => Services.GetRequiredService<NavigationManager>().Uri == "http://localhost/employee");
+        Assert.Equal(picture, Open(3).Find(".profile-image img").GetAttribute("src"));
     }
 }
 

@@ -267,6 +267,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                     _formData1.Email = _item.Email.Split('@')[0];
                     _formData1.Domain = '@' + _item.Email.Split('@')[1];
                     _formData1.ContactNumber = _item.Cno;
+                    _formData1.FilePath = _item.FilePath;
 
                     //Gov ID
                     _formData2.sss = _item.ssS_Number;
