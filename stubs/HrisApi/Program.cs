@@ -184,6 +184,8 @@ app.MapPost("/TimeLogs/ManualEntry", async (HttpRequest r) =>
     log.TimeIn = timeIn;
     log.TimeOut = timeOut;
     log.LunchHours = Dec(b["TotalLunchHours"]);
+    log.Breaks.Clear(); // the entry's times and break replace the clocked breaks and sessions
+    log.PartTime = false;
     log.TaskId = Int(b["TaskId"]);
     log.Remarks = Str(b["Remarks"]);
     log.Status = "Pending";
@@ -412,11 +414,13 @@ class Db
         foreach (var s in seed["timelogs"]!.AsArray())
         {
             var day = DateTime.Today.AddDays(-(int)s!["DaysAgo"]!);
-            db.Add(new Timelog
+            var log = db.Add(new Timelog
             {
                 UserId = (int)s["UserId"]!, Date = day, TimeIn = day + TimeSpan.Parse((string)s["In"]!), TimeOut = day + TimeSpan.Parse((string)s["Out"]!),
                 LunchHours = (decimal)s["LunchHours"]!, TaskId = (int)s["TaskId"]!, Status = (string)s["Status"]!, ApprovalReason = (string?)s["ApprovalReason"],
             });
+            foreach (var k in s["Breaks"]?.AsArray() ?? [])
+                log.Breaks.Add(new Break { Kind = (string)k!["Kind"]!, Start = day + TimeSpan.Parse((string)k["Start"]!), End = day + TimeSpan.Parse((string)k["End"]!) });
         }
         return db;
     }

@@ -136,6 +136,31 @@ public class TimesheetTests : TimesheetTest
         Shows(cut, "Manual entry saved.");
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("tbody tr").Count), Wait);
         Assert.Contains("4.50", Row(cut, "Meeting").TextContent);
+
+        var clocked = Open(5, 1); // seeded yesterday, 08:00 to 17:00 with a clocked hour of lunch
+        ChooseRange(clocked, 1);
+        clocked.WaitForAssertion(() => Row(clocked, "Development"), Wait);
+        RowAction(clocked, "Development", "Edit");
+        clocked.WaitForAssertion(() => Assert.Equal("1", clocked.Find("input[type=number]").GetAttribute("value")), Wait);
+        FillManual(clocked, "1", "Coding", "09:00", "13:00");
+        Shows(clocked, "Timelog updated.");
+        clocked.WaitForAssertion(() => Assert.Contains("3.00", Row(clocked, "Development").TextContent), Wait);
+
+        var partTime = Open(6, 2);
+        Click(partTime, "Time In");
+        Do(partTime, () => partTime.Find("#task").Change("3"));
+        Do(partTime, () => partTime.Find(".modal textarea").Change("Manual"));
+        Do(partTime, () => partTime.FindAll(".modal button").Single(b => b.TextContent == "Apply").Click());
+        Shows(partTime, "Time in successful");
+        Click(partTime, "Time Out");
+        Do(partTime, () => partTime.Find("#break").Change("11"));
+        Do(partTime, () => partTime.FindAll(".modal button").Single(b => b.TextContent == "Apply").Click());
+        Shows(partTime, "Time out successful");
+        RowAction(partTime, "Documentation", "Edit");
+        partTime.WaitForAssertion(() => Assert.Equal("Manual", partTime.Find("#customDateRangeModal textarea").GetAttribute("value")), Wait);
+        FillManual(partTime, "3", "Manual", "09:00", "12:00");
+        Shows(partTime, "Timelog updated.");
+        partTime.WaitForAssertion(() => Assert.Contains("3.00", Row(partTime, "Documentation").TextContent), Wait);
     }
 
     [Fact]
