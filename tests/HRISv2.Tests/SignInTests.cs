@@ -67,32 +67,32 @@ public class SignInTests : PageTest
     public async Task Forgot_password_goes_from_email_to_code_to_a_new_password()
     {
         var cut = Render<ForgotPassword>();
-        cut.Find("a").Click();
+        Do(cut, () => cut.Find("a").Click());
 
-        cut.Find("#email").Change("nobody@company.example");
-        cut.Find("form").Submit();
+        Do(cut, () => cut.Find("#email").Change("nobody@company.example"));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("No account uses that email.", cut.Markup), Wait);
 
-        cut.Find("#email").Change("juan@company.example");
-        cut.Find("form").Submit();
+        Do(cut, () => cut.Find("#email").Change("juan@company.example"));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("Enter the code sent to your email.", cut.Markup), Wait);
         var code = api.Mail.Last(l => l.Contains("verification code")).Split(' ').Last();
 
-        cut.Find("#code").Change("000000");
-        cut.Find("form").Submit();
+        Do(cut, () => cut.Find("#code").Change("000000"));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("The code is not valid.", cut.Markup), Wait);
-        cut.Find("#code").Change(code);
-        cut.Find("form").Submit();
+        Do(cut, () => cut.Find("#code").Change(code));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("Confirm New Password", cut.Markup), Wait);
 
-        cut.FindAll("input[type=password]")[0].Change("Fresh123!");
-        cut.FindAll("input[type=password]")[1].Change("Fresh124!");
-        cut.Find("form").Submit();
+        Do(cut, () => cut.FindAll("input[type=password]")[0].Change("Fresh123!"));
+        Do(cut, () => cut.FindAll("input[type=password]")[1].Change("Fresh124!"));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("Oops! Your passwords", cut.Markup), Wait);
         Assert.Equal(HttpStatusCode.BadRequest, await SignInStatus("juan@company.example", "Fresh124!"));
 
-        cut.FindAll("input[type=password]")[1].Change("Fresh123!");
-        cut.Find("form").Submit();
+        Do(cut, () => cut.FindAll("input[type=password]")[1].Change("Fresh123!"));
+        Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("Your password has been updated.", cut.Markup), Wait);
         Assert.Equal(HttpStatusCode.OK, await SignInStatus("juan@company.example", "Fresh123!"));
     }

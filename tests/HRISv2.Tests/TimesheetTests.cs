@@ -237,8 +237,10 @@ public abstract class TimesheetTest : PageTest
 
     protected static void RowAction(IRenderedComponent<Timesheet> cut, string row, string action)
     {
+        IElement Button() => Row(cut, row).QuerySelectorAll("fluent-button").Single(b => b.TextContent.Trim() == action);
         Do(cut, () => Row(cut, row).QuerySelector(".show-action").Click());
-        cut.WaitForAssertion(() => Row(cut, row).QuerySelectorAll("fluent-button").Single(b => b.TextContent.Trim() == action).Click(), Wait);
+        cut.WaitForAssertion(() => Button(), Wait);
+        Do(cut, () => Button().Click());
     }
 
     protected static IElement Row(IRenderedComponent<Timesheet> cut, string text) =>
