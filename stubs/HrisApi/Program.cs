@@ -67,6 +67,7 @@ app.MapPost("/User/ChangePassword", async (HttpRequest r) =>
     var b = await Body(r);
     var e = db.Employees.FirstOrDefault(x => x.Id == Int(b["EmployeeId"]));
     if (e == null) return Text("Account not found.");
+    if (e.Password != Str(b["CurrentPassword"])) return Text("Wrong password.");
     e.Password = Str(b["NewPassword"]);
     e.AccountStatus = "6";
     return Text("Ok");
@@ -280,7 +281,7 @@ app.MapPost("/Employee/EmployeeFilteredById", async (HttpRequest r) =>
         EmployeeType = e.EmployeeType.ToString(), e.ManagerId, e.DateStarted, ssS_Number = e.Sss, pagIbig_MID_Number = e.Pagibig,
         philHealth_Number = e.Philhealth, tax_Identification_Number = e.Tin, SalaryType = e.SalaryType.ToString(),
         PayrollType = e.PayrollType.ToString(), e.Rate, e.DaysInMonth, e.Address,
-        emergencyContacts = new[] { new { Name = e.ContactName, e.Relationship, PhoneNumber = e.ContactNumber } },
+        emergencyContacts = e.ContactName == "" ? [] : new[] { new { Name = e.ContactName, e.Relationship, PhoneNumber = e.ContactNumber } },
         documents = db.Documents.Where(d => d.EmployeeId == e.Id),
     } });
 });
@@ -317,6 +318,7 @@ app.MapPost("/Employee/SaveRequiredDocuments", async (HttpRequest r) =>
             FileName = Str(d?["FileName"]),
             FilePath = Str(d?["FilePath"]),
         };
+        if (doc.EmployeeId != 0 && db.Employees.All(e => e.Id != doc.EmployeeId)) return Text("Employee not found.", 404);
         if (doc.FileType != "other")
             db.Documents.Where(x => x.EmployeeId == doc.EmployeeId && x.FileType == doc.FileType).ToList().ForEach(x => x.isDeleted = true);
         doc.Id = db.Documents.Select(x => x.Id).DefaultIfEmpty().Max() + 1;

@@ -189,10 +189,66 @@ public class EmployeeFormTests : PageTest
         return file;
     }
 
-    private static void Upload(IRenderedComponent<EmployeeForm> cut, string uploader, string name)
+    private static void Upload(IRenderedComponent<EmployeeForm> cut, string uploader, string name) =>
+        Uploading(cut, uploader, name).GetAwaiter().GetResult();
+
+    private static Task Uploading(IRenderedComponent<EmployeeForm> cut, string uploader, string name)
     {
         var input = cut.FindComponents<FluentInputFile>().Single(c => c.Instance.Id == uploader || c.Instance.AnchorId == uploader);
-        input.InvokeAsync(() => input.Instance.OnCompleted.InvokeAsync(new[] { Uploaded(name) })).GetAwaiter().GetResult();
+        return input.InvokeAsync(() => input.Instance.OnCompleted.InvokeAsync(new[] { Uploaded(name) }));
+    }
+
+    /// <summary>Uploads, and gives the error that the form shows meanwhile.</summary>
+    private string Refused(IRenderedComponent<EmployeeForm> cut, string uploader, string name)
+    {
+        var upload = Uploading(cut, uploader, name);
+        var error = ErrorBanner(cut);
+        upload.GetAwaiter().GetResult();
+        return error;
+    }
+
+    private static int Kept(string kind) =>
+        Directory.Exists($"wwwroot/upload/employee/{kind}") ? Directory.GetFiles($"wwwroot/upload/employee/{kind}", "*", SearchOption.AllDirectories).Length : 0;
+
+    [Fact]
+    public void Refuses_files_of_other_kinds_and_uploads_the_server_does_not_record()
+    {
+        var cut = Open(7);
+        var (documents, pictures) = (Kept("required_document"), Kept("profile"));
+        Assert.Equal("TIN File Upload Failed! Please upload file in pdf format.", Refused(cut, "my-tin-file-uploader", "notes.html"));
+        Assert.StartsWith("Profile Picture Upload Failed!", Refused(cut, "MyUploadLoadingButton", "face.html"));
+        Assert.Equal((documents, pictures), (Kept("required_document"), Kept("profile")));
+
+        Api("/Employee/DeleteV2", new[] { new { Id = 7 } }); // another HR user removes the employee
+        Assert.Equal("TIN File Upload Failed! Employee not found.", Refused(cut, "my-tin-file-uploader", "tin.pdf"));
+        Assert.Equal("SSS File Upload Failed! Employee not found.", Refused(cut, "my-sss-file-uploader", "sss.pdf"));
+        Assert.Equal("Other File Upload Failed! Employee not found.", Refused(cut, "my-other-file-uploader", "other.pdf"));
+        Assert.Empty(cut.FindAll("a[target=_blank]"));
+        Assert.Equal(documents, Kept("required_document"));
+    }
+
+    [Fact]
+    public void Edits_an_employee_with_a_short_address_and_no_emergency_contact()
+    {
+        Api("/Employee/Save", new { id = "9", firstName = "Fely", email = "fely@company.example", rate = "650", daysInMonth = "22", address = "Philippines" });
+        Api("/Employee/SaveRequiredDocuments", new[] { new { EmployeeId = 9, FileType = "sss", FileName = "fely-sss.pdf", FilePath = "/upload/fely-sss.pdf" } });
+
+        var cut = Open(9);
+
+        Assert.Equal("Philippines", cut.Find("#country").GetAttribute("value"));
+        Assert.Equal("fely-sss.pdf", cut.Find("a[target=_blank] span").TextContent);
+    }
+
+    [Fact]
+    public void Shows_why_the_server_refuses_to_save()
+    {
+        var cut = Open(2);
+        Set(cut, "#email", "ana");
+        for (var step = 0; step < 4; step++) Next(cut);
+        Next(cut, "Done");
+
+        Assert.Equal("That email is already used.", ErrorBanner(cut));
+        Assert.Equal("http://localhost/", Services.GetRequiredService<NavigationManager>().Uri);
     }
 
     [Fact]
@@ -280,5 +336,79 @@ public class EmployeeTypeTests : PageTest
         Do(cut, () => cut.Find("button.delete").Click());
         ConfirmDeletion(cut);
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")), Wait);
+    }
+}
+
+/// <summary>Employee types: deletes, saves and paging that go beyond the job's own steps.</summary>
+public class EmployeeTypeRuleTests : PageTest
+{
+    public EmployeeTypeRuleTests(StandIn api) : base(api) { }
+
+    private IRenderedComponent<_employee_type> Open()
+    {
+        SignedInAs(1, 1);
+        var cut = Render<_employee_type>();
+        cut.WaitForAssertion(() => Assert.Contains("Part-time", cut.Find("tbody").TextContent), Wait);
+        return cut;
+    }
+
+    private static int Rows(IRenderedComponent<_employee_type> cut, string text) =>
+        cut.FindAll("tbody tr").Count(r => r.TextContent.Contains(text));
+
+    [Fact]
+    public void Deletes_only_what_was_chosen_and_says_when_the_server_cannot_be_reached()
+    {
+        var cut = Open();
+        Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Part-time")).QuerySelector(".show-action").Click());
+        Do(cut, () => cut.FindAll("fluent-button").Single(b => b.TextContent.Trim() == "Delete").Click());
+        Do(cut, () => cut.Find(".modal-pop-up button.cancel").Click());
+        Do(cut, () => cut.FindAll("button").Single(b => b.InnerHtml.Contains("pencil.svg")).Click());
+        Do(cut, () => cut.Find("button.delete").Click()); // nothing is checked
+        ConfirmDeletion(cut);
+        Assert.Equal(1, Rows(cut, "Part-time"));
+
+        Do(cut, () => cut.FindAll("tbody tr").Single(r => r.TextContent.Contains("Part-time")).QuerySelector(".show-action").Click());
+        Do(cut, () => cut.FindAll("fluent-button").Single(b => b.TextContent.Trim() == "Delete").Click());
+        using (new Unreachable())
+        {
+            Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
+            Assert.Contains("refused", ErrorBanner(cut));
+        }
+        Eventually(() => globalVariable.errorMessage == "");
+        Assert.Equal(1, Rows(cut, "Part-time"));
+    }
+
+    [Fact]
+    public void Continue_saves_once_however_often_it_is_clicked_and_says_when_the_server_cannot_be_reached()
+    {
+        var cut = Open();
+        Do(cut, () => cut.FindAll("button").Single(b => b.InnerHtml.Contains("pencil.svg")).Click());
+        Do(cut, () => cut.Find("button.add").Click());
+        Do(cut, () => cut.Find("#title").Change("Seasonal"));
+        using (new Unreachable())
+        {
+            Do(cut, () => cut.Find("button.btn-continue").Click());
+            Assert.Contains("REFUSED", ErrorBanner(cut));
+        }
+        Eventually(() => globalVariable.errorMessage == "");
+        Assert.Equal("Seasonal", cut.Find("#title").GetAttribute("value"));
+
+        Do(cut, () => cut.Find("button.btn-continue").Click());
+        Do(cut, () => cut.Find("button.btn-continue").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Employee Type successfully Saved", cut.Markup), Wait);
+        Eventually(() => globalVariable.successMessage == "");
+        Assert.Contains("\"TotalRecord\":1,", Api("/EmployeeType/EmployeeTypeList", new { search = "Seasonal" }));
+    }
+
+    [Fact]
+    public void Pages_through_more_than_ten_types()
+    {
+        for (var i = 1; i <= 9; i++)
+            Api("/EmployeeType/SaveEmployeeType", new { employeeTypeId = 0, employeeTypeTitle = $"Type {i:00}", employeeTypeDescription = "Added" });
+        var cut = Open();
+        Assert.Equal(0, Rows(cut, "Type 09"));
+
+        Do(cut, () => cut.Find("fluent-button[aria-label='Go to next page']").Click());
+        cut.WaitForAssertion(() => Assert.Equal(1, Rows(cut, "Type 09")), Wait);
     }
 }

@@ -69,6 +69,13 @@ public class SignInTests : PageTest
         var cut = Render<ForgotPassword>();
         Do(cut, () => cut.Find("a").Click());
 
+        Do(cut, () => cut.Find("#email").Change("juan@company.example"));
+        using (new Unreachable())
+        {
+            Do(cut, () => cut.Find("form").Submit());
+            cut.WaitForAssertion(() => Assert.Contains("refused", cut.Find("#email + span").TextContent), Wait);
+        }
+
         Do(cut, () => cut.Find("#email").Change("nobody@company.example"));
         Do(cut, () => cut.Find("form").Submit());
         cut.WaitForAssertion(() => Assert.Contains("No account uses that email.", cut.Markup), Wait);
@@ -118,6 +125,12 @@ public class SignInTests : PageTest
         Assert.Contains("New passwords do not match.", cut.Markup);
         Try("Pedro123!", "abc", "abc");
         Assert.Contains("Password must be at least 6 characters.", cut.Markup);
+
+        http.Session.SetString("CurrentPassword", "Old123!"); // reset elsewhere since this sign-in
+        Try("Old123!", "Secret99", "Secret99");
+        cut.WaitForAssertion(() => Assert.Equal("Wrong password.", cut.Find(".feedback-message.error").TextContent), Wait);
+        Assert.Equal(HttpStatusCode.BadRequest, await SignInStatus("pedro@company.example", "Secret99"));
+        http.Session.SetString("CurrentPassword", "Pedro123!");
 
         Try("Pedro123!", "Secret99", "Secret99");
         cut.WaitForAssertion(() => Assert.Contains("Please relogin your account", cut.Markup), Wait);
@@ -178,9 +191,40 @@ public class SignInTests : PageTest
         cut.WaitForAssertion(() => Assert.Contains("Front camera", cut.Markup));
         Eventually(() => JSInterop.Invocations["qrScanner.start"].Count == 1);
 
-        cut.InvokeAsync(() => cut.Instance.OnQrScanned("QR-0003"));
+        cut.InvokeAsync(() => { cut.Instance.OnQrScanned("QR-0003"); cut.Instance.OnQrScanned("QR-0003"); }); // two frames, one code
 
         cut.WaitForAssertion(() => Assert.Contains("Ana Reyes timed in", cut.Markup), Wait);
         Eventually(() => JSInterop.Invocations["qrScanner.start"].Count == 2);
+        Assert.Contains("\"status\":\"timein\"", Api("/TimeLogs/GetLastTimeInStatus", new { UserId = 3 }));
+    }
+}
+
+/// <summary>
+/// Components that start inside an interactive circuit whose request is gone: no HttpContext, so
+/// no session to read.
+/// </summary>
+public class WithoutRequestTests : PageTest
+{
+    public WithoutRequestTests(StandIn api) : base(api)
+    {
+        AddAuthorization();
+        Services.GetRequiredService<IHttpContextAccessor>().HttpContext = null;
+    }
+
+    [Fact]
+    public void Pages_and_dialogs_start_and_NavMenu_sends_to_sign_in()
+    {
+        Render<NavMenu>();
+        Assert.Equal("http://localhost/login", Services.GetRequiredService<NavigationManager>().Uri);
+
+        var list = Render<HRISv2.Components.Pages.Maintenance.Employee.EmployeeList._employee_list>();
+        list.WaitForAssertion(() => Assert.Contains("Maria Santos", list.Markup), Wait);
+        var timesheet = Render<HRISv2.Components.Pages.Timesheet.Timesheet>();
+        timesheet.WaitForAssertion(() => Assert.Contains("fluent-data-grid", timesheet.Markup), Wait);
+        (globalVariable.isManualModalShow, globalVariable.isPartTimeModalShow, globalVariable.TimelogsModalType) = (true, true, 1);
+        var manual = Render<HRISv2.Components.Pages.Timesheet._manualModal>();
+        manual.WaitForAssertion(() => Assert.Contains("Meeting", manual.Find("#task").TextContent), Wait);
+        var partTime = Render<HRISv2.Components.Pages.Timesheet._partTimeModal>();
+        partTime.WaitForAssertion(() => Assert.Contains("Meeting", partTime.Find("#task").TextContent), Wait);
     }
 }

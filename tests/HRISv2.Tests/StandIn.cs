@@ -1,6 +1,9 @@
 using System.Diagnostics;
 using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
 using Bunit;
 using HRISv2.Manager;
 using HRISv2.Models.Common;
@@ -131,6 +134,39 @@ public abstract class PageTest : BunitContext, IClassFixture<StandIn>
         Do(cut, () => cut.Find(".modal-pop-up button.desactivate").Click());
         cut.WaitForAssertion(() => Assert.Contains("Deletion Successful!", cut.Markup), Wait);
         Eventually(() => globalVariable.successMessage == "");
+    }
+
+    /// <summary>Calls the stand-in directly, as another user or program would, and gives its answer.</summary>
+    protected static string Api(string path, object body)
+    {
+        using var client = new HttpClient();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", DBConn.ApiKeyString);
+        using var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
+        return client.PostAsync(DBConn.HttpString + path, content).Result.Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>While it lives, DBConn points at a loopback port where nothing listens.</summary>
+    protected sealed class Unreachable : IDisposable
+    {
+        private readonly string url = DBConn.HttpString;
+
+        public Unreachable()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            DBConn.HttpString = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+            listener.Stop();
+        }
+
+        public void Dispose() => DBConn.HttpString = url;
+    }
+
+    /// <summary>The text of the error banner, once it shows.</summary>
+    protected static string ErrorBanner<T>(IRenderedComponent<T> cut) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        var text = "";
+        cut.WaitForAssertion(() => Assert.NotEqual("", text = cut.Find(".error__title").TextContent.Trim()), Wait);
+        return text;
     }
 
     /// <summary>Waits for what a handler does after its awaits, where no render tells of it.</summary>

@@ -181,6 +181,33 @@ public class TimesheetTests : TimesheetTest
         cut.WaitForAssertion(() => Assert.Contains("Approved", cut.Find("fluent-dialog").TextContent), Wait);
         Assert.DoesNotContain("Reason", cut.Find("fluent-dialog").TextContent);
     }
+
+    [Fact]
+    public void Details_of_a_running_log_show_no_time_out()
+    {
+        var cut = Open(8, 1);
+        Click(cut, "Time In");
+        Shows(cut, "Time in successful");
+
+        Do(cut, () => Row(cut, "Pending").QuerySelector("span[style='cursor: pointer']").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Time Out", cut.Find("fluent-dialog").TextContent), Wait);
+        Assert.Equal("", cut.FindAll("fluent-dialog .bg-light")[1].QuerySelector("strong").TextContent);
+    }
+
+    [Fact]
+    public void A_part_time_time_in_that_cannot_reach_the_server_says_so_and_stays_open()
+    {
+        var cut = Open(9, 2);
+        Click(cut, "Time In");
+        Do(cut, () => cut.Find("#task").Change("2"));
+        Do(cut, () => cut.Find(".modal textarea").Change("Weekly sync"));
+        using (new Unreachable())
+        {
+            Do(cut, () => cut.FindAll(".modal button").Single(b => b.TextContent == "Apply").Click());
+            Assert.Contains("refused", ErrorBanner(cut));
+        }
+        Assert.Contains("Timein", cut.Find(".modal-title").TextContent);
+    }
 }
 
 /// <summary>Delete changes the seeded logs that the list tests read: it has a stand-in of its own.</summary>

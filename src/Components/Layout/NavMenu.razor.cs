@@ -61,7 +61,7 @@ public partial class NavMenu
         // login; the method then goes on to the status check.
         if (string.IsNullOrWhiteSpace(UserId))
         {
-            await HttpContextAccessor.HttpContext!.SignOutAsync();
+            await (HttpContextAccessor.HttpContext?.SignOutAsync() ?? Task.CompletedTask);
             navigationManager.NavigateTo("/login", forceLoad: false);
         }
 

@@ -70,7 +70,7 @@ namespace HRISv2.Components.Layout.Login
 
             // A new client per call; the bearer key is set on its default headers, so it is sent
             // with this one request only.
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             string url = apiUrl + "/User/SearchAccount";
 
             httpClient.DefaultRequestHeaders.Authorization =
@@ -78,32 +78,41 @@ namespace HRISv2.Components.Layout.Login
 
             var content = new StringContent(JsonConvert.SerializeObject(obj), System.Text.Encoding.UTF8, "application/json");
 
-            using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
+            try
             {
-                var result = await response.Content.ReadAsStringAsync();
-                // The service replies with plain text: exactly "Ok" means success, anything else
-                // is shown to the user verbatim as the error, whatever the HTTP status.
-                if (result != "Ok")
+                using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
                 {
-                    Console.WriteLine($"API Error: " + result);
-                    globalVariable.errorMessage = result;
-                }
-                else
-                {
-                    try
+                    var result = await response.Content.ReadAsStringAsync();
+                    // The service replies with plain text: exactly "Ok" means success, anything else
+                    // is shown to the user verbatim as the error, whatever the HTTP status.
+                    if (result != "Ok")
                     {
-                        globalVariable.errorMessage = "";
-                        // Both flags are set because the markup checks isEmailResgistered first;
-                        // leaving it false would keep showing the email form.
-                        isEmailResgistered = true;
-                        isCodeAvailable = true;
+                        Console.WriteLine($"API Error: " + result);
+                        globalVariable.errorMessage = result;
                     }
-                    catch (Exception ex)
+                    else
                     {
-                        Console.WriteLine("JSON Error: " + ex.Message);
-                        Console.WriteLine("Response was: " + result);
+                        try
+                        {
+                            globalVariable.errorMessage = "";
+                            // Both flags are set because the markup checks isEmailResgistered first;
+                            // leaving it false would keep showing the email form.
+                            isEmailResgistered = true;
+                            isCodeAvailable = true;
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine("JSON Error: " + ex.Message);
+                            Console.WriteLine("Response was: " + result);
+                        }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                // The service could not be reached: shown where its own answers are shown.
+                Console.WriteLine("Error calling API: " + ex.Message);
+                globalVariable.errorMessage = ex.Message;
             }
         }
 
@@ -122,7 +131,7 @@ namespace HRISv2.Components.Layout.Login
                 _password = ""
             };
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             string url = apiUrl + "/User/SearchAccountByVerificationCode";
 
             httpClient.DefaultRequestHeaders.Authorization =
@@ -130,30 +139,39 @@ namespace HRISv2.Components.Layout.Login
 
             var content = new StringContent(JsonConvert.SerializeObject(obj), System.Text.Encoding.UTF8, "application/json");
 
-            using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
+            try
             {
-                var result = await response.Content.ReadAsStringAsync();
-                if (result != "Ok")
+                using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
                 {
-                    Console.WriteLine($"API Error: " + result);
-                    globalVariable.errorMessage = result;
-                }
-                else
-                {
-                    try
+                    var result = await response.Content.ReadAsStringAsync();
+                    if (result != "Ok")
                     {
-                        globalVariable.errorMessage = "";
-                        // Clearing isCodeAvailable lets the markup fall through to the
-                        // isResetPasswordAvailable branch.
-                        isCodeAvailable = false;
-                        isResetPasswordAvailable = true;
+                        Console.WriteLine($"API Error: " + result);
+                        globalVariable.errorMessage = result;
                     }
-                    catch (Exception ex)
+                    else
                     {
-                        Console.WriteLine("JSON Error: " + ex.Message);
-                        Console.WriteLine("Response was: " + result);
+                        try
+                        {
+                            globalVariable.errorMessage = "";
+                            // Clearing isCodeAvailable lets the markup fall through to the
+                            // isResetPasswordAvailable branch.
+                            isCodeAvailable = false;
+                            isResetPasswordAvailable = true;
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.WriteLine("JSON Error: " + ex.Message);
+                            Console.WriteLine("Response was: " + result);
+                        }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                // The service could not be reached: shown where its own answers are shown.
+                Console.WriteLine("Error calling API: " + ex.Message);
+                globalVariable.errorMessage = ex.Message;
             }
         }
 
@@ -180,7 +198,7 @@ namespace HRISv2.Components.Layout.Login
                     _password = newPassword
                 };
 
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 string url = apiUrl + "/User/SaveNewPassword";
 
                 httpClient.DefaultRequestHeaders.Authorization =
@@ -188,40 +206,49 @@ namespace HRISv2.Components.Layout.Login
 
                 var content = new StringContent(JsonConvert.SerializeObject(obj), System.Text.Encoding.UTF8, "application/json");
 
-                using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
+                try
                 {
-                    var result = await response.Content.ReadAsStringAsync();
-                    if (result != "Ok")
+                    using (HttpResponseMessage response = await httpClient.PostAsync(url, content))
                     {
-                        Console.WriteLine($"API Error: " + result);
-                        globalVariable.errorMessage = result;
-                    }
-                    else
-                    {
-                        try
+                        var result = await response.Content.ReadAsStringAsync();
+                        if (result != "Ok")
                         {
-                            globalVariable.errorMessage = "";
-                            globalVariable.successMessage = "Success! Your password has been updated.";
-
-                            // Forces a render so the success notice appears before the
-                            // three-second wait; without it the notice would be set and cleared
-                            // inside one handler and might never show.
-                            StateHasChanged();
-
-                            await Task.Delay(3000);
-
-                            // Cleared before leaving, because globalVariable is injected and the
-                            // message would otherwise still be set when the page loads again.
-                            globalVariable.successMessage = "";
-
-                            await BackToLogin();
+                            Console.WriteLine($"API Error: " + result);
+                            globalVariable.errorMessage = result;
                         }
-                        catch (Exception ex)
+                        else
                         {
-                            Console.WriteLine("JSON Error: " + ex.Message);
-                            Console.WriteLine("Response was: " + result);
+                            try
+                            {
+                                globalVariable.errorMessage = "";
+                                globalVariable.successMessage = "Success! Your password has been updated.";
+
+                                // Forces a render so the success notice appears before the
+                                // three-second wait; without it the notice would be set and cleared
+                                // inside one handler and might never show.
+                                StateHasChanged();
+
+                                await Task.Delay(3000);
+
+                                // Cleared before leaving, because globalVariable is injected and the
+                                // message would otherwise still be set when the page loads again.
+                                globalVariable.successMessage = "";
+
+                                await BackToLogin();
+                            }
+                            catch (Exception ex)
+                            {
+                                Console.WriteLine("JSON Error: " + ex.Message);
+                                Console.WriteLine("Response was: " + result);
+                            }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    // The service could not be reached: shown where its own answers are shown.
+                    Console.WriteLine("Error calling API: " + ex.Message);
+                    globalVariable.errorMessage = ex.Message;
                 }
             }
         }

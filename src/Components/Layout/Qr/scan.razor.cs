@@ -234,11 +234,13 @@ namespace HRISv2.Components.Layout.Qr
 
         /// <summary>
         /// ZXing calls this for every frame it decodes. Stopping the reader first stops further
-        /// calls while this scan is being handled.
+        /// calls while this scan is being handled; a call that still comes in, from a frame
+        /// decoded before the stop reached the browser, finds IsScanning cleared and is ignored.
         /// </summary>
         [JSInvokable]
         public async Task<bool> OnQrScanned(string text)
         {
+            if (!IsScanning) return false;
             try
             {
                 LastResult = "Waiting for result...";
@@ -254,7 +256,7 @@ namespace HRISv2.Components.Layout.Qr
                     // The scanned text is wrapped in the generic y<string> type before it is
                     // serialised as the JSON body.
                     var payload = new y<string>(text);
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
                     string url = apiUrl + "/TimeLogs/ScanQr";
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
                     var content = new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");

@@ -70,9 +70,9 @@ public partial class Timesheet : ComponentBase
     {
         var session = this.HttpContextAccessor.HttpContext?.Session;
         globalVariable.pageTitle = "Timesheet";
-        loggedInUserId = session.GetString("Id");
-        loggedInUserType = session.GetString("EmployeeType");
-        userId = int.Parse(session.GetString("Id"));
+        loggedInUserId = session?.GetString("Id");
+        loggedInUserType = session?.GetString("EmployeeType");
+        userId = session?.GetString("Id") == null ? 0 : int.Parse(session.GetString("Id"));
         TimeLogsStartDate = globalVariable.DateRangeStart;
         TimeLogsEndDate = globalVariable.DateRangeEnd;
         await GetList();
@@ -131,7 +131,7 @@ public partial class Timesheet : ComponentBase
 
             List<PagedItems> result = new();
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var endpoint = $"{apiUrl}/TimeLogs/TimelogsList_v2";
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -179,7 +179,7 @@ public partial class Timesheet : ComponentBase
             Console.WriteLine("Error loading data: " + ex.Message);
         }
 
-        GetLastTimeInStatus();
+        await GetLastTimeInStatus();
         StateHasChanged();
     }
 
@@ -232,6 +232,7 @@ public partial class Timesheet : ComponentBase
     private async void ToggleDeleteMultipleAction()
     {
         await HandleOnlickHideButton();
+        globalVariable.Id = 0;
         globalVariable.isConfirmationShow = true;
         globalVariable.confirmationTitle = "Delete Timelog";
         globalVariable.confirmationMessage = "Are you sure you want to delete all selected timelogs? All of the data will be permanently removed. This action cannot be undone.";
@@ -288,7 +289,7 @@ public partial class Timesheet : ComponentBase
             };
         }
 
-        var client = new HttpClient();
+        using var client = new HttpClient();
         var endpoint = $"{apiUrl}/TimeLogs/DeleteTimelogsById";
 
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -299,31 +300,43 @@ public partial class Timesheet : ComponentBase
             "application/json"
         );
 
-        using (var response = await client.PostAsync(endpoint, content))
+        try
         {
-            var res = await response.Content.ReadAsStringAsync();
-
-            if (!response.IsSuccessStatusCode)
+            using (var response = await client.PostAsync(endpoint, content))
             {
-                Console.WriteLine("API Error: " + res);
-                return;
-            }
+                var res = await response.Content.ReadAsStringAsync();
 
-            try
-            {
-                await GetList();
-                globalVariable.successMessage = "Deletion Successful!";
-                StateHasChanged();
-                await Task.Delay(3000);
-                globalVariable.successMessage = "";
+                if (!response.IsSuccessStatusCode)
+                {
+                    Console.WriteLine("API Error: " + res);
+                    return;
+                }
 
-                Console.WriteLine("API Response: " + res);
+                try
+                {
+                    await GetList();
+                    globalVariable.successMessage = "Deletion Successful!";
+                    StateHasChanged();
+                    await Task.Delay(3000);
+                    globalVariable.successMessage = "";
+
+                    Console.WriteLine("API Response: " + res);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("JSON Error: " + ex.Message);
+                    Console.WriteLine("Response was: " + res);
+                }
             }
-            catch (Exception ex)
-            {
-                Console.WriteLine("JSON Error: " + ex.Message);
-                Console.WriteLine("Response was: " + res);
-            }
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("Error calling API: " + ex.Message);
+            globalVariable.errorMessage = ex.Message;
+            StateHasChanged();
+            await Task.Delay(3000);
+            globalVariable.errorMessage = "";
+            StateHasChanged();
         }
 
     }
@@ -351,7 +364,7 @@ public partial class Timesheet : ComponentBase
             };
 
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var endpoint = $"{apiUrl}/TimeLogs/CLockIn";
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -403,7 +416,7 @@ public partial class Timesheet : ComponentBase
             };
 
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var endpoint = $"{apiUrl}/TimeLogs/CLockOut";
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -507,7 +520,7 @@ public partial class Timesheet : ComponentBase
             };
 
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var endpoint = $"{apiUrl}/TimeLogs/GetLastTimeInStatus";
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -566,7 +579,7 @@ public partial class Timesheet : ComponentBase
     {
         if (string.IsNullOrEmpty(globalVariable.errorMessage))
         {
-            globalVariable.isManualModalShow = false;
+            globalVariable.isPartTimeModalShow = false;
         }
         await GetList();
         await Task.Delay(3000);
@@ -626,7 +639,7 @@ public partial class Timesheet : ComponentBase
         };
 
 
-        var client = new HttpClient();
+        using var client = new HttpClient();
         var endpoint = $"{apiUrl}/TimeLogs/CLockPausePartTime";
 
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);

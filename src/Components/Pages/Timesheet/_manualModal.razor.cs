@@ -67,9 +67,9 @@ namespace HRISv2.Components.Pages.Timesheet
             // Get user session info
             var session = HttpContextAccessor.HttpContext?.Session;
             // Session is null when there is no HttpContext, for example once the circuit runs
-            // outside the original request. GetString would then be called on null and throw.
-            loggedInUserId = session.GetString("Id");
-            loggedInUserType = session.GetString("EmployeeType");
+            // outside the original request; the values then stay null.
+            loggedInUserId = session?.GetString("Id");
+            loggedInUserType = session?.GetString("EmployeeType");
 
             // The title shows "Add" only for type 1. Any other value, including 0, shows "Edit".
             ModalType = globalVariable.TimelogsModalType;
@@ -153,9 +153,10 @@ namespace HRISv2.Components.Pages.Timesheet
             }
             catch (Exception ex)
             {
-                // Failures here are only logged to the console. No error message is set, and
-                // OnApply still runs below.
+                // The failure is shown as the error message; OnApply still runs below and keeps
+                // the dialog open.
                 Console.WriteLine("❌ Error in: " + ex.Message);
+                globalVariable.errorMessage = ex.Message;
             }
 
             StateHasChanged();
@@ -177,7 +178,7 @@ namespace HRISv2.Components.Pages.Timesheet
         public async Task GetTaskList()
         {
             string apiEndpoint = apiUrl + "/Task/TaskList";
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 

@@ -245,9 +245,9 @@ namespace HRISv2.Components.Pages.Timesheet
         {
             var session = HttpContextAccessor.HttpContext?.Session;
             // Session is taken from the HTTP context, which exists only while the circuit is being
-            // set up; with no context, session is null and these calls throw.
-            loggedInUserId = session.GetString("Id");
-            loggedInUserType = session.GetString("EmployeeType");
+            // set up; with no context, session is null and the values stay null.
+            loggedInUserId = session?.GetString("Id");
+            loggedInUserType = session?.GetString("EmployeeType");
             // The modal type is read once at initialisation, so a later change to
             // TimelogsModalType does not switch an already created dialog.
             ModalType = globalVariable.TimelogsModalType;
@@ -280,8 +280,8 @@ namespace HRISv2.Components.Pages.Timesheet
             string type = ModalTitle.ToLower();
             try
             {
-                // Validation failures only set errorMessage; the dialog still closes and OnApply
-                // still runs below.
+                // Validation failures only set errorMessage; the dialog then stays open and OnApply
+                // still runs below, which shows and clears the message.
                 if (string.IsNullOrEmpty(selectedTask))
                 {
                     globalVariable.errorMessage = $"Please select a task to log time for.";
@@ -300,7 +300,7 @@ namespace HRISv2.Components.Pages.Timesheet
                         taskDescription = SelectedTaskDescription,
                         type = type
                     };
-                    var client = new HttpClient();
+                    using var client = new HttpClient();
                     var httpUrl = apiUrl + "/TimeLogs/CLockPartTime";
                     client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -325,14 +325,15 @@ namespace HRISv2.Components.Pages.Timesheet
             catch (Exception ex)
             {
                 Console.WriteLine("❌ Error in: " + ex.Message);
+                globalVariable.errorMessage = ex.Message;
             }
-            // The dialog closes after every Apply, whether the post succeeded, failed or was never
-            // sent.
-            globalVariable.isPartTimeModalShow = false;
+            // The dialog closes once the post succeeded; on an error it stays for another try.
+            if (string.IsNullOrEmpty(globalVariable.errorMessage))
+                globalVariable.isPartTimeModalShow = false;
             StateHasChanged();
 
-            // OnApply runs after the flag is cleared, so the parent can refresh with the dialog
-            // already hidden.
+            // OnApply runs after the flag is cleared or kept, so the parent can refresh with the
+            // dialog already hidden after a success.
             if (OnApply.HasDelegate)
                 await OnApply.InvokeAsync();
 
@@ -355,7 +356,7 @@ namespace HRISv2.Components.Pages.Timesheet
         public async Task GetTaskList()
         {
             var httpUrl = apiUrl + "/Task/TaskList";
-            System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+            using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
             try
             {
@@ -377,7 +378,7 @@ namespace HRISv2.Components.Pages.Timesheet
         public async Task GetBreakList()
         {
             var httpUrl = apiUrl + "/Task/BreakList";
-            System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
+            using System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
             try
             {

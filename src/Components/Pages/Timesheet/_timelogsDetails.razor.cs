@@ -159,7 +159,7 @@ namespace HRISv2.Components.Pages.Timesheet
                 builder.OpenElement(22, "span");
                 builder.AddContent(23, new Icons.Regular.Size28.Clock().ToMarkup("20px", "var(--primary)"));
                 builder.AddMarkupContent(24, "\n");
-                builder.AddMarkupContent(25, "<storng>\n Time Information\n </storng>");
+                builder.AddMarkupContent(25, "<strong>\n Time Information\n </strong>");
                 builder.CloseElement();
                 builder.CloseElement();
                 builder.AddMarkupContent(26, "\n");
@@ -178,7 +178,7 @@ namespace HRISv2.Components.Pages.Timesheet
                 builder.OpenElement(37, "p");
                 builder.AddAttribute(38, "class", "font-medium m-0");
                 builder.OpenElement(39, "strong");
-                // A null TimeIn shows the current time instead of a blank field.
+                // A null TimeIn shows as a blank field.
                 builder.AddContent(40, FormatTime(details.TimeIn, "hh:mm tt"));
                 builder.CloseElement();
                 builder.CloseElement();
@@ -246,7 +246,7 @@ namespace HRISv2.Components.Pages.Timesheet
                 builder.OpenElement(79, "span");
                 builder.AddContent(80, new Icons.Regular.Size28.TasksApp().ToMarkup("20px", "var(--primary)"));
                 builder.AddMarkupContent(81, "\n");
-                builder.AddMarkupContent(82, "<storng>\n Task Details\n </storng>");
+                builder.AddMarkupContent(82, "<strong>\n Task Details\n </strong>");
                 builder.CloseElement();
                 builder.CloseElement();
                 builder.AddMarkupContent(83, "\n");
@@ -326,7 +326,7 @@ namespace HRISv2.Components.Pages.Timesheet
                     builder.OpenElement(115, "span");
                     builder.AddContent(116, new Icons.Regular.Size28.Timer().ToMarkup("20px", "var(--primary)"));
                     builder.AddMarkupContent(117, "\n");
-                    builder.AddMarkupContent(118, "<storng>\n Sessions\n </storng>");
+                    builder.AddMarkupContent(118, "<strong>\n Sessions\n </strong>");
                     builder.CloseElement();
                     builder.CloseElement();
 
@@ -384,15 +384,15 @@ namespace HRISv2.Components.Pages.Timesheet
         }
 
         /// <summary>
-        /// A null value falls back to DateTime.Now, so a missing clock-out shows as the current
-        /// time. A non-null string that can't be parsed throws FormatException and breaks the
-        /// render. Parsing uses the current culture.
+        /// A null value, such as the clock-out of a log still running, shows as a blank field. A
+        /// non-null string that can't be parsed throws FormatException and breaks the render.
+        /// Parsing uses the current culture.
         /// </summary>
         private static string FormatTime(string value, string format)
         {
             // For example, "2024-03-05T08:30:00" with "hh:mm tt" gives "08:30 AM", and with "MMMM
             // dd, yyyy" gives "March 05, 2024".
-            return value == null ? DateTime.Now.ToString(format) : DateTime.Parse(value).ToString(format);
+            return value == null ? "" : DateTime.Parse(value).ToString(format);
         }
 
         protected override async Task OnInitializedAsync()

@@ -4,6 +4,8 @@ namespace HRISv2.Models.Settings.Security
     {
         public int EmployeeId { get; set; }
         public string NewPassword { get; set; }
+        /// <summary>The password the user typed as the current one; the server checks it.</summary>
+        public string CurrentPassword { get; set; }
 
         public changePasswordModel(int employeeId, string newPassword)
         {

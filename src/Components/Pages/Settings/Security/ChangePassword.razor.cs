@@ -66,9 +66,9 @@ namespace HRISv2.Components.Pages.Settings.Security
                 return;
             }
             await Task.Delay(500);
-            changePasswordModel cmodel = new changePasswordModel(employeeId, NewPassword);
+            changePasswordModel cmodel = new changePasswordModel(employeeId, NewPassword) { CurrentPassword = CurrentPassword };
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             var url = apiUrl + "/User/ChangePassword";
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var datas = new StringContent(

@@ -85,7 +85,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/Department/DepartmentList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -107,7 +107,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/Position/PositionList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -129,7 +129,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/Position/PositionLevelList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -150,7 +150,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/UserType/UserTypeList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -172,7 +172,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/EmployeeType/eTypeList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -194,7 +194,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             string url = apiUrl + "/Employee/GetManager";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
@@ -219,7 +219,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 Id = Id
             };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = apiUrl + "/Employee/EmployeeFilteredById";
 
@@ -282,16 +282,16 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                     _formData3.DaysInMonth = _item.DaysInMonth == null ? 0 : int.Parse(_item.DaysInMonth);
 
                     //Address
-                    _formData4.Country = _item.Address?.Split(",")[0].Trim();
-                    _formData4.Region = _item.Address.Split(",")[1].Trim();
-                    _formData4.Province = _item.Address.Split(",")[2].Trim();
-                    _formData4.City = _item.Address.Split(",")[3].Trim();
-                    _formData4.Barangay = _item.Address.Split(",")[4].Trim();
+                    _formData4.Country = _item.Address?.Split(",").ElementAtOrDefault(0)?.Trim();
+                    _formData4.Region = _item.Address?.Split(",").ElementAtOrDefault(1)?.Trim();
+                    _formData4.Province = _item.Address?.Split(",").ElementAtOrDefault(2)?.Trim();
+                    _formData4.City = _item.Address?.Split(",").ElementAtOrDefault(3)?.Trim();
+                    _formData4.Barangay = _item.Address?.Split(",").ElementAtOrDefault(4)?.Trim();
 
                     //Emergency Contact
-                    _formData5.ContactName = _item.emergencyContacts[0]?.Name;
-                    _formData5.Relationship = _item.emergencyContacts[0]?.Relationship;
-                    _formData5.ContactNumber = _item.emergencyContacts[0]?.PhoneNumber;
+                    _formData5.ContactName = _item.emergencyContacts?.FirstOrDefault()?.Name;
+                    _formData5.Relationship = _item.emergencyContacts?.FirstOrDefault()?.Relationship;
+                    _formData5.ContactNumber = _item.emergencyContacts?.FirstOrDefault()?.PhoneNumber;
 
 
                     //Other Documents
@@ -372,7 +372,14 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             foreach (var file in Files)
             {
-                if (file.LocalFile is not null)
+                if (file.LocalFile is not null && !IsAccepted(file, ".png", ".jpeg", ".jpg", ".webp"))
+                {
+                    globalVariable.errorMessage = "Profile Picture Upload Failed! Please upload a png, jpeg or webp image.";
+                    StateHasChanged();
+                    await Task.Delay(3000);
+                    globalVariable.errorMessage = "";
+                }
+                else if (file.LocalFile is not null)
                 {
                     var sanitizedFilename = Path.GetFileName(file.Name).Replace(" ", "_");
                     var filename = DateTime.Now.ToString("yyyy_MM_dd") + "_" + RandomStringGenerator.Generate(10) + "_" + sanitizedFilename;
@@ -404,9 +411,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             foreach (var file in sssFiles)
             {
                 Console.WriteLine("Error: " + file.ErrorMessage);
-                if (!string.IsNullOrEmpty(file.ErrorMessage))
+                if (!string.IsNullOrEmpty(file.ErrorMessage) || !IsAccepted(file, ".pdf"))
                 {
-                    globalVariable.errorMessage = "SSS File Upload Failed! " + file.ErrorMessage.ToString();
+                    globalVariable.errorMessage = "SSS File Upload Failed! " + (string.IsNullOrEmpty(file.ErrorMessage) ? "Please upload file in pdf format." : file.ErrorMessage);
                     await Task.Delay(3000);
                     globalVariable.errorMessage = "";
                 }
@@ -438,7 +445,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         };
 
 
-                        HttpClient client = new HttpClient();
+                        using HttpClient client = new HttpClient();
 
                         string url = apiUrl + "/Employee/SaveRequiredDocuments";
 
@@ -456,10 +463,16 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
                             if (!response.IsSuccessStatusCode)
                             {
-                                // Log the error and handle it gracefully
+                                // The server kept no record: the copy goes, no file shows and the user is told.
                                 Console.WriteLine($"API Error: {json}");
-
-                                return;
+                                File.Delete(relativePath);
+                                _formData2.sssFilename = "";
+                                _formData2.sssFilepath = "";
+                                globalVariable.errorMessage = "SSS File Upload Failed! " + json;
+                                StateHasChanged();
+                                await Task.Delay(3000);
+                                globalVariable.errorMessage = "";
+                                continue;
                             }
 
                             try
@@ -503,7 +516,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             };
 
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = apiUrl + "/Employee/DeleteRequiredDocuments";
 
@@ -566,9 +579,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             foreach (var file in pagibigFiles)
             {
-                if (!string.IsNullOrEmpty(file.ErrorMessage))
+                if (!string.IsNullOrEmpty(file.ErrorMessage) || !IsAccepted(file, ".pdf"))
                 {
-                    globalVariable.errorMessage = "Pagibig File Upload Failed! " + file.ErrorMessage.ToString();
+                    globalVariable.errorMessage = "Pagibig File Upload Failed! " + (string.IsNullOrEmpty(file.ErrorMessage) ? "Please upload file in pdf format." : file.ErrorMessage);
                     await Task.Delay(3000);
                     globalVariable.errorMessage = "";
                 }
@@ -598,7 +611,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                             }
                         };
 
-                        HttpClient client = new HttpClient();
+                        using HttpClient client = new HttpClient();
 
                         string url = apiUrl + "/Employee/SaveRequiredDocuments";
 
@@ -616,10 +629,16 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
                             if (!response.IsSuccessStatusCode)
                             {
-                                // Log the error and handle it gracefully
+                                // The server kept no record: the copy goes, no file shows and the user is told.
                                 Console.WriteLine($"API Error: {json}");
-
-                                return;
+                                File.Delete(relativePath);
+                                _formData2.pagibigFilename = "";
+                                _formData2.pagibigFilepath = "";
+                                globalVariable.errorMessage = "Pagibig File Upload Failed! " + json;
+                                StateHasChanged();
+                                await Task.Delay(3000);
+                                globalVariable.errorMessage = "";
+                                continue;
                             }
 
                             try
@@ -660,7 +679,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 Id = _formData2.pagibigId
             };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = apiUrl + "/Employee/DeleteRequiredDocuments";
 
@@ -722,9 +741,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             foreach (var file in philhealthFiles)
             {
-                if (!string.IsNullOrEmpty(file.ErrorMessage))
+                if (!string.IsNullOrEmpty(file.ErrorMessage) || !IsAccepted(file, ".pdf"))
                 {
-                    globalVariable.errorMessage = "Philhealth File Upload Failed! " + file.ErrorMessage.ToString();
+                    globalVariable.errorMessage = "Philhealth File Upload Failed! " + (string.IsNullOrEmpty(file.ErrorMessage) ? "Please upload file in pdf format." : file.ErrorMessage);
                     await Task.Delay(3000);
                     globalVariable.errorMessage = "";
                 }
@@ -754,7 +773,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                             }
                         };
 
-                        HttpClient client = new HttpClient();
+                        using HttpClient client = new HttpClient();
 
                         string url = apiUrl + "/Employee/SaveRequiredDocuments";
 
@@ -772,10 +791,16 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
                             if (!response.IsSuccessStatusCode)
                             {
-                                // Log the error and handle it gracefully
+                                // The server kept no record: the copy goes, no file shows and the user is told.
                                 Console.WriteLine($"API Error: {json}");
-
-                                return;
+                                File.Delete(relativePath);
+                                _formData2.philhealthFilename = "";
+                                _formData2.philhealthFilepath = "";
+                                globalVariable.errorMessage = "Philhealth File Upload Failed! " + json;
+                                StateHasChanged();
+                                await Task.Delay(3000);
+                                globalVariable.errorMessage = "";
+                                continue;
                             }
 
                             try
@@ -816,7 +841,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 Id = _formData2.philhealthId
             };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
 
             string url = apiUrl + "/Employee/DeleteRequiredDocuments";
 

@@ -66,9 +66,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             foreach (var file in tinFiles)
             {
-                if (!string.IsNullOrEmpty(file.ErrorMessage))
+                if (!string.IsNullOrEmpty(file.ErrorMessage) || !IsAccepted(file, ".pdf"))
                 {
-                    globalVariable.errorMessage = "TIN File Upload Failed! " + file.ErrorMessage.ToString();
+                    globalVariable.errorMessage = "TIN File Upload Failed! " + (string.IsNullOrEmpty(file.ErrorMessage) ? "Please upload file in pdf format." : file.ErrorMessage);
                     await Task.Delay(3000);
                     globalVariable.errorMessage = "";
                     continue;
@@ -87,7 +87,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
                     var formData =new[] { new { Id = Id, RequiredDocType = "tin", Filename = newname, Filepath = path.ToString().Replace("wwwroot", ""), Remarks = false } };
 
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     var url = apiUrl + "/Employee/SaveRequiredDocuments";
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
                     
@@ -98,8 +98,16 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         string res = await response.Content.ReadAsStringAsync();
                         if (!response.IsSuccessStatusCode)
                         {
+                            // The server kept no record: the copy goes, no file shows and the user is told.
                             Console.WriteLine($"API Error: {res}");
-                            return;
+                            File.Delete(path);
+                            _formData2.tinFilename = "";
+                            _formData2.tinFilepath = "";
+                            globalVariable.errorMessage = "TIN File Upload Failed! " + res;
+                            StateHasChanged();
+                            await Task.Delay(3000);
+                            globalVariable.errorMessage = "";
+                            continue;
                         }
                         else
                         {
@@ -134,7 +142,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             var formData = new { DocumentId = _formData2.tinId };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var url = apiUrl + "/Employee/DeleteRequiredDocuments";
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var content = new StringContent(JsonConvert.SerializeObject(formData), System.Text.Encoding.UTF8, "application/json");
@@ -196,9 +204,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             foreach (var file in otherFiles)
             {
-                if (!string.IsNullOrEmpty(file.ErrorMessage))
+                if (!string.IsNullOrEmpty(file.ErrorMessage) || !IsAccepted(file, ".pdf"))
                 {
-                    globalVariable.errorMessage = "Other File Upload Failed! " + file.ErrorMessage.ToString();
+                    globalVariable.errorMessage = "Other File Upload Failed! " + (string.IsNullOrEmpty(file.ErrorMessage) ? "Please upload file in pdf format." : file.ErrorMessage);
                     await Task.Delay(3000);
                     globalVariable.errorMessage = "";
                     continue;
@@ -216,7 +224,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         _formData2.otherDocument = new List<OtherDocument>();
                     }
 
-                    HttpClient client = new HttpClient();
+                    using HttpClient client = new HttpClient();
                     var url = apiUrl + "/Employee/SaveRequiredDocuments";
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -229,8 +237,14 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         string res = await response.Content.ReadAsStringAsync();
                         if (!response.IsSuccessStatusCode)
                         {
+                            // The server kept no record: the copy goes, no file shows and the user is told.
                             Console.WriteLine($"API Error: {res}");
-                            return;
+                            File.Delete(path);
+                            globalVariable.errorMessage = "Other File Upload Failed! " + res;
+                            StateHasChanged();
+                            await Task.Delay(3000);
+                            globalVariable.errorMessage = "";
+                            continue;
                         }
                         else
                         {
@@ -263,7 +277,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             if (_formData2.otherDocument != null && _formData2.otherDocument.Contains(doc))
             {
                 //remove to the directory
-                string filePath = Path.Combine("wwwroot", doc.otherFilepath ?? "");
+                string filePath = Path.Combine("wwwroot", (doc.otherFilepath ?? "").TrimStart('/'));
                 if (File.Exists(filePath))
                 {
                     File.Delete(filePath);
@@ -273,7 +287,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
                 var formData = new { DocumentId = doc.otherId };
 
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 var url = apiUrl + "/Employee/DeleteRequiredDocuments";
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
                 var content = new StringContent(JsonConvert.SerializeObject(formData), System.Text.Encoding.UTF8, "application/json");
@@ -313,7 +327,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiUrl1 = apiUrl + "/SalaryType/SalaryTypeList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
@@ -331,7 +345,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiUrl1 = apiUrl + "/PayrollType/PayrollTypeList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
@@ -350,7 +364,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiUrl1 = apiUrl + "/Address/GetRegionList";
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
@@ -375,7 +389,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiParam = new { regionId = regionIdProvinceParam };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var url = apiUrl + "/Address/GetProvinceList";
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var content = new StringContent(JsonConvert.SerializeObject(apiParam), System.Text.Encoding.UTF8, "application/json");
@@ -414,7 +428,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiParam = new { provinceId = provinceIdCityParam };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var url = apiUrl + "/Address/GetCityList";
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var content = new StringContent(JsonConvert.SerializeObject(apiParam), System.Text.Encoding.UTF8, "application/json");
@@ -453,7 +467,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         {
             var apiParam = new { cityId = cityIdBarangayParam };
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             var url = apiUrl + "/Address/GetBarangayList";
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var content = new StringContent(JsonConvert.SerializeObject(apiParam), System.Text.Encoding.UTF8, "application/json");
@@ -527,7 +541,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 Relationship = _formData5.Relationship,
                 ContactNumber = _formData5.ContactNumber
             };
-            HttpClient client1 = new HttpClient();
+            using HttpClient client1 = new HttpClient();
             var url1 = apiUrl + "/Employee/Save";
             client1.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
             var content1 = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
@@ -539,6 +553,10 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 if (!response.IsSuccessStatusCode)
                 {
                     Console.WriteLine("API Error: " + res);
+                    globalVariable.errorMessage = res;
+                    StateHasChanged();
+                    await Task.Delay(3000);
+                    globalVariable.errorMessage = "";
                 }
                 else
                 {
@@ -727,6 +745,13 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             public int? id { get; set; }
             public string? name { get; set; }
         }
+
+        /// <summary>
+        /// Uploads are kept under the public web root and served from there, so a file is kept
+        /// only when its extension is one that its uploader accepts.
+        /// </summary>
+        private static bool IsAccepted(FluentInputFileEventArgs file, params string[] extensions) =>
+            extensions.Contains(Path.GetExtension(file.Name).ToLowerInvariant());
 
         public static class RandomStringGenerator
         {

@@ -52,7 +52,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         protected override async Task OnInitializedAsync()
         {
             var session = HttpContextAccessor.HttpContext?.Session;
-            loggedInUserId = session.GetString("Id");
+            loggedInUserId = session?.GetString("Id");
             await GetList();
             StateHasChanged();
         }
@@ -61,33 +61,40 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             var payload = new { search, page, pageSize = 100 };
             var items = new List<PagedItems>();
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             string apiUrl = $"{this.apiUrl}/Employee/EmployeeListV2";
             client.DefaultRequestHeaders.Authorization =
             new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 
             var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");
 
-            using var response = await client.PostAsync(apiUrl, content);
-            var responseString = await response.Content.ReadAsStringAsync();
-
-            if (!response.IsSuccessStatusCode)
-            {
-                Console.WriteLine($"API Error: {responseString}");
-                return;
-            }
-
             try
             {
-                var apiResult = JsonConvert.DeserializeObject<List<PagedItems>>(responseString);
+                using var response = await client.PostAsync(apiUrl, content);
+                var responseString = await response.Content.ReadAsStringAsync();
 
-                _items = apiResult?.Count > 0 ? apiResult[0] : new PagedItems();
-                SelectedItems = _items?.Data?.Where(p => p.Selected) ?? Enumerable.Empty<TblUsersModel>();
+                if (!response.IsSuccessStatusCode)
+                {
+                    Console.WriteLine($"API Error: {responseString}");
+                    return;
+                }
+
+                try
+                {
+                    var apiResult = JsonConvert.DeserializeObject<List<PagedItems>>(responseString);
+
+                    _items = apiResult?.Count > 0 ? apiResult[0] : new PagedItems();
+                    SelectedItems = _items?.Data?.Where(p => p.Selected) ?? Enumerable.Empty<TblUsersModel>();
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine($"JSON Error: {ex.Message}");
+                    Console.WriteLine($"Response was: {responseString}");
+                }
             }
             catch (Exception ex)
             {
-                Console.WriteLine($"JSON Error: {ex.Message}");
-                Console.WriteLine($"Response was: {responseString}");
+                Console.WriteLine($"Error loading data: {ex.Message}");
             }
             StateHasChanged();
         }
@@ -124,6 +131,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         private async void ToggleDeleteMultipleAction()
         {
             await HandleOnlickHideButton();
+            globalVariable.Id = 0;
 
             globalVariable.isConfirmationShow = true;
             globalVariable.confirmationTitle = "Delete Employee";
@@ -194,7 +202,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             }
 
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
 
             string apiUrl = $"{this.apiUrl}/Employee/DeleteV2";
             client.DefaultRequestHeaders.Authorization =
@@ -202,28 +210,40 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             var content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");
 
-            using var response = await client.PostAsync(apiUrl, content);
-            var res = await response.Content.ReadAsStringAsync();
-            if (!response.IsSuccessStatusCode)
-            {
-                Console.WriteLine($"API Error: {res}");
-                return;
-            }
-
             try
             {
-                await GetList();
-                globalVariable.successMessage = "Deletion Successful!";
-                StateHasChanged();
-                await Task.Delay(3000);
-                globalVariable.successMessage = "";
+                using var response = await client.PostAsync(apiUrl, content);
+                var res = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode)
+                {
+                    Console.WriteLine($"API Error: {res}");
+                    return;
+                }
 
-                Console.WriteLine($"API Response: {res}");
+                try
+                {
+                    await GetList();
+                    globalVariable.successMessage = "Deletion Successful!";
+                    StateHasChanged();
+                    await Task.Delay(3000);
+                    globalVariable.successMessage = "";
+
+                    Console.WriteLine($"API Response: {res}");
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine($"JSON Error: {ex.Message}");
+                    Console.WriteLine($"Response was: {res}");
+                }
             }
             catch (Exception ex)
             {
-                Console.WriteLine($"JSON Error: {ex.Message}");
-                Console.WriteLine($"Response was: {res}");
+                Console.WriteLine($"Error calling API: {ex.Message}");
+                globalVariable.errorMessage = ex.Message;
+                StateHasChanged();
+                await Task.Delay(3000);
+                globalVariable.errorMessage = "";
+                StateHasChanged();
             }
         }
 
@@ -242,7 +262,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             var url = $"{apiUrl}/Employee/ExportEmployeeList";
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization =
             new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 

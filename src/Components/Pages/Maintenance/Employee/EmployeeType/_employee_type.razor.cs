@@ -43,7 +43,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
         private DataGridRowSize rowSize = DataGridRowSize.Medium;
         
         private int page = 1;
-        private int pageSize = 10;
+        private int pageSize = 100;
         private string search = "";
         private string sortBy = "";
         private string sort = "";
@@ -163,6 +163,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                     }));
                     columns.CloseComponent();
                 }));
+                builder.CloseComponent();
+                builder.OpenComponent<FluentPaginator>(102);
+                builder.AddComponentParameter(103, "State", pagination);
                 builder.CloseComponent();
 
                 // Count() runs the selection query again on each render. The titles are joined
@@ -293,7 +296,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                     }
                 };
 
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 var apiEndpoint = apiUrl + $"/EmployeeType/EmployeeTypeList";
 
                
@@ -345,8 +348,8 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
         /// </summary>
         private IQueryable<TblEmployeeTypeModel> _gridData => _items.items?.AsQueryable() ?? Enumerable.Empty<TblEmployeeTypeModel>().AsQueryable();
         /// <summary>
-        /// Ten rows per page here matches the pageSize of 10 sent to the service. The grid pages
-        /// through whatever rows the service returned.
+        /// The service sends up to pageSize (100) rows at once; the grid and its paginator show
+        /// them ten to a page.
         /// </summary>
         PaginationState pagination = new PaginationState { ItemsPerPage = 10 };
 
@@ -447,13 +450,15 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
       
 
         /// <summary>
-        /// The confirmation opens without any check that rows are checked. With nothing selected,
-        /// Delete falls back to globalVariable.Id.
+        /// The confirmation opens without any check that rows are checked. globalVariable.Id is
+        /// cleared, so with nothing selected Delete archives no row that an earlier single-row
+        /// delete (perhaps cancelled) had targeted.
         /// </summary>
         private async void ToggleDeleteMultipleAction()
         {
           
             await HandleOnlickHideButton();
+            globalVariable.Id = 0;
             globalVariable.isConfirmationShow = true;
             globalVariable.confirmationTitle = "Delete Employee Type";
             globalVariable.confirmationMessage = "Are you sure you want to delete all selected employee Type? All of the data will be permanently removed. This action cannot be undone."; ;
@@ -493,8 +498,8 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             await Delete();
         }
         /// <summary>
-        /// Only hides the dialog. SelectedItems and globalVariable.Id stay as they were for the
-        /// next delete.
+        /// Only hides the dialog. SelectedItems and globalVariable.Id stay as they were; the bulk
+        /// delete clears the Id before it asks.
         /// </summary>
         private Task CancelAction()
         {
@@ -510,7 +515,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
 
             // Selected rows take priority over globalVariable.Id. Single-row delete only works
             // because ToggleDeleteAction empties SelectedItems first. Bulk delete leaves the
-            // selection in place. For example, with rows 4 and 9 checked, the request is
+            // selection in place and clears the Id. For example, with rows 4 and 9 checked, the request is
             // [{id:4,...},{id:9,...}] whatever Id holds.
             if (SelectedItems.Any())
             {
@@ -534,39 +539,52 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                 };
             }
 
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             var apiEndpoint = apiUrl + "/EmployeeType/EmployeeTypeArchive";
 
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
 
-            using var response = await httpClient.PostAsync(apiEndpoint, content);
-            var res = await response.Content.ReadAsStringAsync();
-
-            if (!response.IsSuccessStatusCode)
-            {
-                Console.WriteLine("API Error: " + res);
-                return;
-            }
-
             try
             {
-                // The success message is cleared after 3000 ms without another StateHasChanged, so
-                // it disappears at the next render.
-                await GetList();
-                globalVariable.successMessage = "Deletion Successful!";
+                using var response = await httpClient.PostAsync(apiEndpoint, content);
+                var res = await response.Content.ReadAsStringAsync();
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    Console.WriteLine("API Error: " + res);
+                    return;
+                }
+
+                try
+                {
+                    // The success message is cleared after 3000 ms without another StateHasChanged, so
+                    // it disappears at the next render.
+                    await GetList();
+                    globalVariable.successMessage = "Deletion Successful!";
+                    StateHasChanged();
+                    await Task.Delay(3000);
+                    globalVariable.successMessage = "";
+
+                    Console.WriteLine("API Response: " + res);
+
+                }
+                catch(Exception ex)
+                {
+                    Console.WriteLine("JSON Error: " + ex.Message);
+                    Console.WriteLine("Response was: " + res);
+                }
+            }
+            catch (Exception ex)
+            {
+                // The service could not be reached: nothing was archived, and the user is told.
+                Console.WriteLine("Error calling API: " + ex.Message);
+                globalVariable.errorMessage = ex.Message;
                 StateHasChanged();
                 await Task.Delay(3000);
-                globalVariable.successMessage = "";
-
-                Console.WriteLine("API Response: " + res);
-
-            }
-            catch(Exception ex)
-            {
-                Console.WriteLine("JSON Error: " + ex.Message);
-                Console.WriteLine("Response was: " + res);
+                globalVariable.errorMessage = "";
+                StateHasChanged();
             }
         }
 

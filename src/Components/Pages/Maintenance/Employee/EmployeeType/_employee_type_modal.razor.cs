@@ -269,8 +269,13 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             }
         }
 
+        private bool isSaving;
+
         private async Task Ok()
         {
+            // A second click while a save is under way is ignored, so the type is posted once.
+            if (isSaving) return;
+            isSaving = true;
             globalVariable.isLoginLoadingShow = true;
                 // The render is forced here so the spinner in the Continue button appears before
                 // the delay, since the flag alone does not redraw until the handler yields.
@@ -307,45 +312,62 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             // type is serialized as is.
             var content = new StringContent(JsonConvert.SerializeObject(employeeType), Encoding.UTF8, "application/json");
 
-            using (HttpResponseMessage response = await client.PostAsync(url, content))
+            try
             {
-                var result = await response.Content.ReadAsStringAsync();
-
-                if (!response.IsSuccessStatusCode) // Check if the status code is successful
+                using (HttpResponseMessage response = await client.PostAsync(url, content))
                 {
-                    Console.WriteLine($"API Error: {result}");
+                    var result = await response.Content.ReadAsStringAsync();
 
-                    // The service's response body is shown as the message in upper case; an empty
-                    // body leaves errorMessage empty, so no error banner is rendered.
-                    globalVariable.errorMessage = result.ToUpper();
-
-                    StateHasChanged();
-
-                    // The error banner is shown for three seconds, then cleared and redrawn, and
-                    // OnConfirm is not raised, so the dialog stays open for another try.
-                    await Task.Delay(3000);
-
-                    globalVariable.errorMessage = "";
-                    StateHasChanged();
-
-                    return;
-                }
-
-                // Only a successful response reaches here; the body is logged but not parsed, so
-                // the catch covers exceptions thrown by the OnConfirm handler.
-                try
-                {
-                    Console.WriteLine($"API Response: {result.ToUpper()}");
-
-                    if (OnConfirm.HasDelegate)
+                    if (!response.IsSuccessStatusCode) // Check if the status code is successful
                     {
-                        await OnConfirm.InvokeAsync();
+                        Console.WriteLine($"API Error: {result}");
+
+                        // The service's response body is shown as the message in upper case; an empty
+                        // body leaves errorMessage empty, so no error banner is rendered.
+                        globalVariable.errorMessage = result.ToUpper();
+
+                        StateHasChanged();
+
+                        // The error banner is shown for three seconds, then cleared and redrawn, and
+                        // OnConfirm is not raised, so the dialog stays open for another try.
+                        await Task.Delay(3000);
+
+                        globalVariable.errorMessage = "";
+                        StateHasChanged();
+
+                        return;
+                    }
+
+                    // Only a successful response reaches here; the body is logged but not parsed, so
+                    // the catch covers exceptions thrown by the OnConfirm handler.
+                    try
+                    {
+                        Console.WriteLine($"API Response: {result.ToUpper()}");
+
+                        if (OnConfirm.HasDelegate)
+                        {
+                            await OnConfirm.InvokeAsync();
+                        }
+                    }
+                    catch (Exception jsonEx)
+                    {
+                        Console.WriteLine($"JSON Error: {jsonEx.Message}");
                     }
                 }
-                catch (Exception jsonEx)
-                {
-                    Console.WriteLine($"JSON Error: {jsonEx.Message}");
-                }
+            }
+            catch (Exception ex)
+            {
+                // The service could not be reached: the same banner as a refused save.
+                Console.WriteLine($"API Error: {ex.Message}");
+                globalVariable.errorMessage = ex.Message.ToUpper();
+                StateHasChanged();
+                await Task.Delay(3000);
+                globalVariable.errorMessage = "";
+                StateHasChanged();
+            }
+            finally
+            {
+                isSaving = false;
             }
         }
 
