@@ -253,9 +253,9 @@ namespace HRISv2.Components.Layout.Qr
                 await Task.Delay(2000);
                 if (!IsScanning)
                 {
-                    // The scanned text is wrapped in the generic y<string> type before it is
+                    // The scanned text is wrapped in the generic ValueBody<string> type before it is
                     // serialised as the JSON body.
-                    var payload = new y<string>(text);
+                    var payload = new ValueBody<string>(text);
                     using var client = new HttpClient();
                     string url = apiUrl + "/TimeLogs/ScanQr";
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);

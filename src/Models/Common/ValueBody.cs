@@ -3,11 +3,11 @@ namespace HRISv2.Models.Common
     /// <summary>
     /// Wraps one value as a JSON body: {"value": ...}.
     /// </summary>
-    public class y<T>
+    public class ValueBody<T>
     {
         public T value { get; set; }
 
-        public y(T value)
+        public ValueBody(T value)
         {
             this.value = value;
         }
