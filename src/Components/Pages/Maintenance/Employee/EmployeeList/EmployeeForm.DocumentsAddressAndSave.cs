@@ -80,12 +80,12 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                     var path = Path.Combine(uploadPath, newname);
 
                     _formData2.tinFilename = newname;
-                    _formData2.tinFilepath = path.ToString().Replace("wwwroot", "");
+                    _formData2.tinFilepath = path.Replace("wwwroot", "");
 
                     file.LocalFile.CopyTo(path);
 
 
-                    var formData =new[] { new { Id = Id, RequiredDocType = "tin", Filename = newname, Filepath = path.ToString().Replace("wwwroot", ""), Remarks = false } };
+                    var formData =new[] { new { Id = Id, RequiredDocType = "tin", Filename = newname, Filepath = path.Replace("wwwroot", ""), Remarks = false } };
 
                     using HttpClient client = new HttpClient();
                     var url = apiUrl + "/Employee/SaveRequiredDocuments";
@@ -228,7 +228,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                     var url = apiUrl + "/Employee/SaveRequiredDocuments";
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
-                    var formData = new[] { new { Id = Id, RequiredDocType = "other", Filename = newname, Filepath = path.ToString().Replace("wwwroot", ""), Remarks = false } };
+                    var formData = new[] { new { Id = Id, RequiredDocType = "other", Filename = newname, Filepath = path.Replace("wwwroot", ""), Remarks = false } };
 
                     var content = new StringContent(JsonConvert.SerializeObject(formData), System.Text.Encoding.UTF8, "application/json");
 
@@ -325,14 +325,14 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
         public async Task GetSalaryType()
         {
-            var apiUrl1 = apiUrl + "/SalaryType/SalaryTypeList";
+            var url = apiUrl + "/SalaryType/SalaryTypeList";
 
             using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
             {
-                var res = await client.GetStringAsync(apiUrl1);
+                var res = await client.GetStringAsync(url);
 
                 salaryTypes = JsonConvert.DeserializeObject<List<SalaryTypeModel>>(res);
             }
@@ -343,14 +343,14 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         }
         public async Task GetPayrollType()
         {
-            var apiUrl1 = apiUrl + "/PayrollType/PayrollTypeList";
+            var url = apiUrl + "/PayrollType/PayrollTypeList";
 
             using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
             {
-                var res = await client.GetStringAsync(apiUrl1);
+                var res = await client.GetStringAsync(url);
 
                 payrollTypes = JsonConvert.DeserializeObject<List<PayrollTypeModel>>(res);
             }
@@ -362,14 +362,14 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         #region REGION
         public async Task GetRegion()
         {
-            var apiUrl1 = apiUrl + "/Address/GetRegionList";
+            var url = apiUrl + "/Address/GetRegionList";
 
             using HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
 
             try
             {
-                var res = await client.GetStringAsync(apiUrl1);
+                var res = await client.GetStringAsync(url);
 
                 regions = JsonConvert.DeserializeObject<List<RegionModel>>(res);
             }
@@ -541,12 +541,12 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                 Relationship = _formData5.Relationship,
                 ContactNumber = _formData5.ContactNumber
             };
-            using HttpClient client1 = new HttpClient();
-            var url1 = apiUrl + "/Employee/Save";
-            client1.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
-            var content1 = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
+            using HttpClient client = new HttpClient();
+            var url = apiUrl + "/Employee/Save";
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
+            var content = new StringContent(JsonConvert.SerializeObject(data), System.Text.Encoding.UTF8, "application/json");
             // Call your API
-            using (HttpResponseMessage response = await client1.PostAsync(url1, content1))
+            using (HttpResponseMessage response = await client.PostAsync(url, content))
             {
                 string res = await response.Content.ReadAsStringAsync();
 

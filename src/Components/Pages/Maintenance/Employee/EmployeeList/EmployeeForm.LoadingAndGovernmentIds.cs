@@ -92,9 +92,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             try
             {
                 string response = await client.GetStringAsync(url);
-                var obj = JsonConvert.DeserializeObject<List<DepartmentModel>>(response);
-
-                departments = obj;
+                departments = JsonConvert.DeserializeObject<List<DepartmentModel>>(response);
                 return;
             }
             catch (Exception ex)
@@ -114,8 +112,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             try
             {
                 string response = await client.GetStringAsync(url);
-                var obj = JsonConvert.DeserializeObject<List<PositionModel>>(response);
-                positions = obj;
+                positions = JsonConvert.DeserializeObject<List<PositionModel>>(response);
                 return;
             }
             catch (Exception ex)
@@ -157,8 +154,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             try
             {
                 string response = await client.GetStringAsync(url);
-                var obj = JsonConvert.DeserializeObject<List<UserTypeModel>>(response);
-                userTypes = obj;
+                userTypes = JsonConvert.DeserializeObject<List<UserTypeModel>>(response);
                 return;
             }
             catch (Exception ex)
@@ -179,8 +175,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             try
             {
                 string response = await client.GetStringAsync(url);
-                var obj = JsonConvert.DeserializeObject<List<EmployeeTypeModel>>(response);
-                employeeTypes= obj;
+                employeeTypes = JsonConvert.DeserializeObject<List<EmployeeTypeModel>>(response);
                 return;
             }
             catch (Exception ex)
@@ -200,8 +195,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
             try
             {
                 string response = await client.GetStringAsync(url);
-                var obj = JsonConvert.DeserializeObject<List<Manager>>(response);
-                managers= obj;
+                managers = JsonConvert.DeserializeObject<List<Manager>>(response);
                 return;
             }
             catch (Exception ex)
@@ -425,7 +419,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         var filename = DateTime.Now.ToString("yyyy_MM_dd") + "_" + RandomStringGenerator.Generate(10) + "_" + sanitizedFilename;
                         relativePath = Path.Combine(uploadPath, filename);
                         _formData2.sssFilename = filename;
-                        _formData2.sssFilepath = relativePath.ToString().Replace("wwwroot", "");
+                        _formData2.sssFilepath = relativePath.Replace("wwwroot", "");
 
 
 
@@ -439,7 +433,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                                 EmployeeId = Id,
                                 FileType = "sss",
                                 FileName = filename,
-                                FilePath = relativePath.ToString().Replace("wwwroot", ""),
+                                FilePath = relativePath.Replace("wwwroot", ""),
                                 isDeleted = false
                             }
                         };
@@ -593,7 +587,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         var filename = DateTime.Now.ToString("yyyy_MM_dd") + "_" + RandomStringGenerator.Generate(10) + "_" + sanitizedFilename;
                         var relativePath = Path.Combine(uploadPath, filename);
                         _formData2.pagibigFilename = filename;
-                        _formData2.pagibigFilepath = relativePath.ToString().Replace("wwwroot", "");
+                        _formData2.pagibigFilepath = relativePath.Replace("wwwroot", "");
 
                         file.LocalFile.CopyTo(relativePath);
 
@@ -605,7 +599,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                                 EmployeeId = Id,
                                 FileType = "pagibig",
                                 FileName = filename,
-                                FilePath = relativePath.ToString().Replace("wwwroot", ""),
+                                FilePath = relativePath.Replace("wwwroot", ""),
                                 isDeleted = false
 
                             }
@@ -756,7 +750,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                         var filename = DateTime.Now.ToString("yyyy_MM_dd") + "_" + RandomStringGenerator.Generate(10) + "_" + sanitizedFilename;
                         var relativePath = Path.Combine(uploadPath, filename);
                         _formData2.philhealthFilename = filename;
-                        _formData2.philhealthFilepath = relativePath.ToString().Replace("wwwroot", "");
+                        _formData2.philhealthFilepath = relativePath.Replace("wwwroot", "");
 
                         file.LocalFile.CopyTo(relativePath);
 
@@ -768,7 +762,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
                                 EmployeeId = Id,
                                 FileType = "philhealth",
                                 FileName = filename,
-                                FilePath = relativePath.ToString().Replace("wwwroot", ""),
+                                FilePath = relativePath.Replace("wwwroot", ""),
                                 isDeleted = false
                             }
                         };

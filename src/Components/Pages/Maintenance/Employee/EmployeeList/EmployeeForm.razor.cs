@@ -22,13 +22,13 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         private List<EmployeeTypeModel> employeeTypes = null!;
         private List<Manager> managers = null!;
         private TblUsersModel _item = null!;
-        private bool _formUploading = false!;
+        private bool _formUploading = false;
         private FluentInputFile myFileUploader = null!;
         /// <summary>
         /// Nullable and separate from ProgressPercent below: the two names differ only in case, so
         /// each one holds its own value.
         /// </summary>
-        private int? progressPercent = null!;
+        private int? progressPercent = null;
         private string? progressTitle;
         private int ProgressPercent;
         /// <summary>

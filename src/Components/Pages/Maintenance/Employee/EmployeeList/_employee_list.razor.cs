@@ -59,10 +59,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         private async Task GetList()
         {
             var payload = new { search, page, pageSize = 100 };
-            var items = new List<PagedItems>();
 
             using var client = new HttpClient();
-            string apiUrl = $"{this.apiUrl}/Employee/EmployeeListV2";
+            string url = $"{apiUrl}/Employee/EmployeeListV2";
             client.DefaultRequestHeaders.Authorization =
             new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -70,7 +69,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             try
             {
-                using var response = await client.PostAsync(apiUrl, content);
+                using var response = await client.PostAsync(url, content);
                 var responseString = await response.Content.ReadAsStringAsync();
 
                 if (!response.IsSuccessStatusCode)
@@ -172,14 +171,12 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
         public async Task AddEmployeeForm()
         {
             await HandleOnlickHideButton();
-            int employeeid = 0;
-            navigationManager.NavigateTo($"/employee-form/{employeeid}");
+            navigationManager.NavigateTo("/employee-form/0");
         }
 
         public async Task EditEmployeeForm(int employeeid)
         {
-            int id = employeeid;
-            navigationManager.NavigateTo($"/employee-form/{id}");
+            navigationManager.NavigateTo($"/employee-form/{employeeid}");
         }
 
         public async Task DeleteEmployee()
@@ -204,7 +201,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             using var client = new HttpClient();
 
-            string apiUrl = $"{this.apiUrl}/Employee/DeleteV2";
+            string url = $"{apiUrl}/Employee/DeleteV2";
             client.DefaultRequestHeaders.Authorization =
             new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 
@@ -212,7 +209,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeList
 
             try
             {
-                using var response = await client.PostAsync(apiUrl, content);
+                using var response = await client.PostAsync(url, content);
                 var res = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
                 {

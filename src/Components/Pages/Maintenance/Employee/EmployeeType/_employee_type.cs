@@ -88,7 +88,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             {
                 builder.OpenComponent<FluentDataGrid<TblEmployeeTypeModel>>(18);
                 builder.AddAttribute(19, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleOnlickHideButton));
-                builder.AddComponentParameter(20, "Items", _gridData.AsQueryable());
+                builder.AddComponentParameter(20, "Items", _gridData);
                 builder.AddComponentParameter(21, "ResizableColumns", false);
                 builder.AddComponentParameter(22, "Pagination", pagination);
                 builder.AddComponentParameter(23, "RowSize", rowSize);
@@ -109,13 +109,13 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                     columns.OpenComponent<PropertyColumn<TblEmployeeTypeModel, string>>(33);
                     columns.AddComponentParameter(34, "Property", (Expression<Func<TblEmployeeTypeModel, string>>)(x => x.Title));
                     columns.AddComponentParameter(35, "Title", "Employee Type");
-                    columns.AddComponentParameter(36, "Sortable", (bool?)true);
+                    columns.AddComponentParameter(36, "Sortable", true);
                     columns.CloseComponent();
 
                     columns.OpenComponent<PropertyColumn<TblEmployeeTypeModel, string>>(37);
                     columns.AddComponentParameter(38, "Property", (Expression<Func<TblEmployeeTypeModel, string>>)(x => x.Description));
                     columns.AddComponentParameter(39, "Title", "Description");
-                    columns.AddComponentParameter(40, "Sortable", (bool?)true);
+                    columns.AddComponentParameter(40, "Sortable", true);
                     columns.CloseComponent();
 
                     columns.OpenComponent<TemplateColumn<TblEmployeeTypeModel>>(41);
@@ -297,7 +297,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                 };
 
                 using var httpClient = new HttpClient();
-                var apiEndpoint = apiUrl + $"/EmployeeType/EmployeeTypeList";
+                var apiEndpoint = apiUrl + "/EmployeeType/EmployeeTypeList";
 
                
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiKey);
@@ -371,9 +371,9 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
         /// <summary>
         /// Opens the modal with the row's id, title and description, so Continue saves that type.
         /// </summary>
-        public async Task EditEmployeeType(int employeeid)
+        public async Task EditEmployeeType(int id)
         {
-            editEmployeeType = _items.items.FirstOrDefault(x => x.Id == employeeid);
+            editEmployeeType = _items.items.FirstOrDefault(x => x.Id == id);
             globalVariable.modalTitle = "Edit Employee Type";
             globalVariable.isModalShow = true;
             StateHasChanged();
@@ -387,7 +387,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             openActionMenus.Remove(id);
             globalVariable.isConfirmationShow = true;
             globalVariable.confirmationTitle = "Delete Employee Type";
-            globalVariable.confirmationMessage = "Are you sure you want to delete this employee? All of the data will be permanently removed. This action cannot be undone."; ;
+            globalVariable.confirmationMessage = "Are you sure you want to delete this employee? All of the data will be permanently removed. This action cannot be undone.";
         }
         /// <summary>
         /// async void: an exception thrown after the first await is not returned to the event
@@ -461,7 +461,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
             globalVariable.Id = 0;
             globalVariable.isConfirmationShow = true;
             globalVariable.confirmationTitle = "Delete Employee Type";
-            globalVariable.confirmationMessage = "Are you sure you want to delete all selected employee Type? All of the data will be permanently removed. This action cannot be undone."; ;
+            globalVariable.confirmationMessage = "Are you sure you want to delete all selected employee Type? All of the data will be permanently removed. This action cannot be undone.";
         }
 
 

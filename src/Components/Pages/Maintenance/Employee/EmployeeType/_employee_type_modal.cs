@@ -160,7 +160,7 @@ namespace HRISv2.Components.Pages.Maintenance.Employee.EmployeeType
                             // A schedule with a null id renders an option with no value; the
                             // select then cannot parse it into the int and keeps the previous
                             // selection.
-                            optionBuilder.AddAttribute(71, "Value", (object?)schedule.id);
+                            optionBuilder.AddAttribute(71, "Value", schedule.id);
                             optionBuilder.AddContent(72, schedule.title);
                             optionBuilder.CloseElement();
                         }
