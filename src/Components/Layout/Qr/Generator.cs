@@ -1,4 +1,3 @@
-using global::HRISv2.Components.Pages;
 using HRISv2.Manager;
 using HRISv2.Models.Common;
 using Microsoft.AspNetCore.Components;

@@ -129,8 +129,6 @@ public partial class Timesheet : ComponentBase
                 }
             };
 
-            List<PagedItems> result = new();
-
             using var client = new HttpClient();
             var endpoint = $"{apiUrl}/TimeLogs/TimelogsList_v2";
 
@@ -163,7 +161,7 @@ public partial class Timesheet : ComponentBase
 
                     ToPage = Math.Min(pageSize * _items.CurrentPage, _items.TotalRecord);
                     FromPage = pageSize * (_items.CurrentPage - 1) + 1;
-                    TotalPages = int.Parse(_items.TotalPage.ToString() ?? "0");
+                    TotalPages = _items.TotalPage;
                     SelectedItems = _items.data?.Where(p => p.Selected) ?? Enumerable.Empty<TblTimelogs>();
                 }
                 catch (Exception ex)
@@ -278,7 +276,7 @@ public partial class Timesheet : ComponentBase
         if (SelectedItems.Any())
         {
             result = SelectedItems
-                .Select(item => new { Id = (string)item.Id })
+                .Select(item => new { Id = item.Id })
                 .ToArray();
         }
         else
@@ -341,11 +339,9 @@ public partial class Timesheet : ComponentBase
 
     }
 
-    public async Task Edit(int employeeid)
+    public async Task Edit(int timelogsId)
     {
-        var empid = employeeid;
-
-        globalVariable.forTimelogsId = empid;
+        globalVariable.forTimelogsId = timelogsId;
         globalVariable.TimelogsModalType = 2;
         globalVariable.isManualModalShow = true;
         await HandleOnlickHideButton();

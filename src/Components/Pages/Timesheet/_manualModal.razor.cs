@@ -206,7 +206,7 @@ namespace HRISv2.Components.Pages.Timesheet
                 };
 
                 using HttpClient client = new HttpClient();
-                var apiEndpoint = apiUrl + $"/TimeLogs/GetTimelogsById";
+                var apiEndpoint = apiUrl + "/TimeLogs/GetTimelogsById";
                 client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", ApiKey);
 
                 var json = JsonConvert.SerializeObject(requestObj);
@@ -247,7 +247,7 @@ namespace HRISv2.Components.Pages.Timesheet
 
                     // Date is nullable on the wire. When it is missing the current time is used,
                     // including its time-of-day part.
-                    timelogDate = tl.Date != null ? tl.Date.GetValueOrDefault() : DateTime.Now;
+                    timelogDate = tl.Date ?? DateTime.Now;
                 }
                 catch (Exception ex)
                 {

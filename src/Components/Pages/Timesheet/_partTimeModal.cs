@@ -128,14 +128,14 @@ namespace HRISv2.Components.Pages.Timesheet
             builder.AddAttribute(28, "type", "button");
             builder.AddAttribute(29, "class", "btn btn-danger");
             builder.AddAttribute(30, "data-bs-dismiss", "modal");
-            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create(this, new Func<Task>(Cancel)));
+            builder.AddAttribute(31, "onclick", EventCallback.Factory.Create(this, Cancel));
             builder.AddContent(32, "Cancel");
             builder.CloseElement();
 
             builder.OpenElement(33, "button");
             builder.AddAttribute(34, "type", "button");
             builder.AddAttribute(35, "class", "btn btn-primary");
-            builder.AddAttribute(36, "onclick", EventCallback.Factory.Create(this, new Func<Task>(Apply)));
+            builder.AddAttribute(36, "onclick", EventCallback.Factory.Create(this, Apply));
             builder.AddAttribute(37, "style", "background: var(--primary)");
             builder.AddContent(38, "Apply");
             builder.CloseElement();
@@ -361,10 +361,9 @@ namespace HRISv2.Components.Pages.Timesheet
             try
             {
                 var apiResponse = await client.GetStringAsync(httpUrl);
-                var response = apiResponse.ToString();
                 // DeserializeObject returns null for a "null" body; RenderSelect tolerates a null
                 // list by rendering only the placeholder.
-                taskList = JsonConvert.DeserializeObject<List<TaskModel>>(response);
+                taskList = JsonConvert.DeserializeObject<List<TaskModel>>(apiResponse);
             }
             catch (Exception ex)
             {
@@ -383,8 +382,7 @@ namespace HRISv2.Components.Pages.Timesheet
             try
             {
                 var apiResponse = await client.GetStringAsync(httpUrl);
-                var response = apiResponse.ToString();
-                breakList = JsonConvert.DeserializeObject<List<TaskModel>>(response);
+                breakList = JsonConvert.DeserializeObject<List<TaskModel>>(apiResponse);
             }
             catch (Exception ex)
             {

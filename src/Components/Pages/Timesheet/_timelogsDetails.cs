@@ -103,7 +103,7 @@ namespace HRISv2.Components.Pages.Timesheet
             if (globalVariable.isTimelogsDetailsShow)
             {
                 builder.OpenComponent<FluentDialog>(0);
-                builder.AddComponentParameter(1, "Modal", (bool?)true);
+                builder.AddComponentParameter(1, "Modal", true);
                 // Once CloseModal sets isModalOpen to false, nothing in this class sets it back to
                 // true.
                 builder.AddComponentParameter(2, "Open", isModalOpen);
@@ -339,14 +339,14 @@ namespace HRISv2.Components.Pages.Timesheet
                         builder.AddAttribute(123, "style", "border-left: 3px solid var(--secondary)");
                         builder.OpenElement(124, "p");
                         builder.AddMarkupContent(125, "<strong>Start Time:</strong> ");
-                        // The cast to object makes the value go through the object overload, which
-                        // renders its ToString() without any fixed format.
-                        builder.AddContent(126, (object)line.StartTime);
+                        // The value goes through the object overload, which renders its ToString()
+                        // without any fixed format.
+                        builder.AddContent(126, line.StartTime);
                         builder.CloseElement();
                         builder.AddMarkupContent(127, "\n");
                         builder.OpenElement(128, "p");
                         builder.AddMarkupContent(129, "<strong>End Time:</strong> ");
-                        builder.AddContent(130, (object)line.EndTime);
+                        builder.AddContent(130, line.EndTime);
                         builder.CloseElement();
                         builder.AddMarkupContent(131, "\n");
                         builder.OpenElement(132, "span");
@@ -397,8 +397,6 @@ namespace HRISv2.Components.Pages.Timesheet
 
         protected override async Task OnInitializedAsync()
         {
-            // The session value is read but never used.
-            ISession session = HttpContextAccessor?.HttpContext?.Session;
             timelogsId = globalVariable.Id;
             // Not awaited, so initialisation finishes before the data arrives. The first render
             // shows "Loading...", and GetTimelogsById calls StateHasChanged itself once tl is
